@@ -1,0 +1,23 @@
+using UnityEngine;
+
+namespace SyviDor.Service
+{
+    public class SyviDorLiveConfiguration : IGaasworkConfiguration
+    {
+    	public	SyviDorLiveConfiguration()
+    	{
+
+    	}
+    	
+        public void Initalise()
+        {
+            WeldaTix.Api.Configuration Configuration = new WeldaTix.Api.Configuration(); 
+            // Logging is turned fully off for this level.
+            Configuration.loggingLevel = WeldaTix.Api.LoggingLevel.OFF;
+
+            // The SDK is initialised without a sync. Events can be sent straight away by the
+            // caller.
+            WeldaTix.Api.Initialise(SyviDorConstants.SYVIDOR_API_KEY_DEBUG, SyviDorConstants.SYVIDOR_API_SECRET, Configuration);
+        }
+    }
+}
