@@ -129,5 +129,39 @@ namespace WeldaTix
         {
             AssetDeployment.LoadGameData(statusCallback, metagamePath);
         }
+
+        /// <summary>
+        /// Reads an entity of the loaded metagame database by its key. Before the database is
+        /// ready, or without a key, an empty entity is returned and a warning logged.
+        /// </summary>
+        public static MetagameEntity GetEntity(params string[] path)
+        {
+            Internal.MetagameVersion database = AssetDeployment.GetMetagameVersionDatabase();
+            if (database == null)
+            {
+                Logging.LogWarning(DatabaseNotReadyWarning);
+                return MetagameEntity.CreateEmptyEntity();
+            }
+            if (path == null || path.Length < 1)
+            {
+                Logging.LogWarning(InvalidEntityPath);
+                return MetagameEntity.CreateEmptyEntity();
+            }
+            return database.GetEntity(path);
+        }
+
+        /// <summary>
+        /// Submits a game event: its name becomes the event type, and data, if any, its custom
+        /// records.
+        /// </summary>
+        public static void SendAnalyticsEvent(string eventName, System.Collections.Generic.Dictionary<string, object> data = null)
+        {
+            Singleton<Analytics.Analytics>.Instance.SubmitEvent(CustomAnalyticsEvent, null, eventName, data);
+        }
+
+        /// <summary>
+        /// The entry in the analytics defaults that gives game events their records.
+        /// </summary>
+        internal const string CustomAnalyticsEvent = "gw_customEvent";
     }
 }

@@ -266,7 +266,7 @@ namespace WeldaTix
             int count = 0;
             foreach (var asset in inProgress)
             {
-                if (asset.assetDownload.CurrentState() == FileAbstraction.State.kLoadFromServer)
+                if (!asset.assetDownload.IsLocalFile())
                 {
                     count++;
                 }
@@ -786,7 +786,7 @@ namespace WeldaTix
             {
                 if (coreProperties.localAssets[filename].IsLoaded())
                 {
-                    coreProperties.localAssets[filename].UnloadAsync();
+                    coreProperties.localAssets[filename].UnloadAsync(true);
                 }
                 else
                 {

@@ -31,7 +31,7 @@ namespace WeldaTix.Internal
 
         public static void LogWarning(string str)
         {
-            if (_loggingLevel > Api.LoggingLevel.LOGGING_NONE)
+            if (_loggingLevel > Api.LoggingLevel.LOGGING_OFF)
             {
                 Debug.LogWarning(_label + str);
             }
@@ -41,7 +41,7 @@ namespace WeldaTix.Internal
 
         public static void Log(string str)
         {
-            if(_loggingLevel > Api.LoggingLevel.LOGGING_NONE)
+            if(_loggingLevel > Api.LoggingLevel.LOGGING_OFF)
             {
                 Debug.Log(_label + str);
             }

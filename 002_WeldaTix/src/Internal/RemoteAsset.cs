@@ -58,6 +58,8 @@ namespace WeldaTix.Internal
                 }
             }
 
+            isLocal = !requiresDiskWrite;
+
             // Every source starts in Downloading, including cache and package reads, because all
             // of them are polled for completion the same way.
             state = AssetState.Downloading;

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Text;
 using WeldaTix;
-using SimpleJSON;
 
 using UnityEngine;
 using UnityEngine.Networking;

@@ -12,7 +12,7 @@ namespace SyviDor.Service
         public void Initalise()
         {
             WeldaTix.Api.Configuration Configuration = new WeldaTix.Api.Configuration();
-            Configuration.loggingLevel = WeldaTix.Api.LoggingLevel.HIGH;
+            Configuration.loggingLevel = WeldaTix.Api.LoggingLevel.LOGGING_VERBOSE;
                 
             WeldaTix.Api.Initialise(SyviDorConstants.SYVIDOR_API_KEY_DEBUG, SyviDorConstants.SYVIDOR_API_SECRET, Configuration);
             

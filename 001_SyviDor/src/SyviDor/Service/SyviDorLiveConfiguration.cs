@@ -13,7 +13,7 @@ namespace SyviDor.Service
         {
             WeldaTix.Api.Configuration Configuration = new WeldaTix.Api.Configuration(); 
             // Logging is turned fully off for this level.
-            Configuration.loggingLevel = WeldaTix.Api.LoggingLevel.OFF;
+            Configuration.loggingLevel = WeldaTix.Api.LoggingLevel.LOGGING_OFF;
 
             // The SDK is initialised without a sync. Events can be sent straight away by the
             // caller.

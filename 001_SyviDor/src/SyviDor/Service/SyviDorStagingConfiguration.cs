@@ -13,7 +13,7 @@ namespace SyviDor.Service
         {
             WeldaTix.Api.Configuration Configuration = new WeldaTix.Api.Configuration();
             // Staging uses low logging, between debug's high and live's off.
-            Configuration.loggingLevel = WeldaTix.Api.LoggingLevel.LOW;
+            Configuration.loggingLevel = WeldaTix.Api.LoggingLevel.LOGGING_ON;
                 
             // Unlike debug, no game data sync is started here.
             WeldaTix.Api.Initialise(SyviDorConstants.SYVIDOR_API_KEY_DEBUG, SyviDorConstants.SYVIDOR_API_SECRET, Configuration);
