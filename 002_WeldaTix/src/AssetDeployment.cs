@@ -592,6 +592,12 @@ namespace WeldaTix
         private static void SwitchTempManifestToLive(string apiKey, string deployment)
         {
             string manifestFilePath = AssetManager.GetCachedPathForFile(ManifestFilename(apiKey, deployment));
+            // A failed download that went on with the fallback database wrote no temporary
+            // manifest, so the cached one stays live.
+            if (!File.Exists(AssetManager.GetCachedPathForFile(ManifestUpdateFilename(apiKey, deployment))))
+            {
+                return;
+            }
             if (File.Exists(manifestFilePath))
             {
                 File.Delete(manifestFilePath);
