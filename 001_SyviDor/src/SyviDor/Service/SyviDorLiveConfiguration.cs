@@ -17,7 +17,7 @@ namespace SyviDor.Service
 
             // The SDK is initialised without a sync. Events can be sent straight away by the
             // caller.
-            WeldaTix.Api.Initialise(SyviDorConstants.SYVIDOR_API_KEY_DEBUG, SyviDorConstants.SYVIDOR_API_SECRET, Configuration);
+            WeldaTix.Api.Initialise(SyviDorConstants.SYVIDOR_API_KEY_LIVE, SyviDorConstants.SYVIDOR_API_SECRET, Configuration);
         }
     }
 }

@@ -16,7 +16,7 @@ namespace SyviDor.Service
             Configuration.loggingLevel = WeldaTix.Api.LoggingLevel.LOGGING_ON;
                 
             // Unlike debug, no game data sync is started here.
-            WeldaTix.Api.Initialise(SyviDorConstants.SYVIDOR_API_KEY_DEBUG, SyviDorConstants.SYVIDOR_API_SECRET, Configuration);
+            WeldaTix.Api.Initialise(SyviDorConstants.SYVIDOR_API_KEY_STAGING, SyviDorConstants.SYVIDOR_API_SECRET, Configuration);
         }
     }
 }

@@ -1,0 +1,17 @@
+namespace SyviDor.Service
+{
+    /// <summary>
+    /// Sets up the SDK for one api level; SyviDorConfigurationFactory picks which.
+    /// </summary>
+    public interface IGaasworkConfiguration
+    {
+        void Initalise();
+    }
+
+    public enum SyvidorApiLevel
+    {
+        DEBUG,
+        STAGING,
+        LIVE
+    }
+}
