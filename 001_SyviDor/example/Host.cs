@@ -376,6 +376,7 @@ public class Host
         MakeButton("QuitYes", prompt, uiManager.LoadMainMenu);
         MakeButton("QuitNo", prompt, () => prompt.SetActive(false));
         prompt.SetActive(false);
+        grid.QuitPrompt = prompt;
 
         GameObject over = Make("GameOver", ui);
         GameOverScreen overScreen = over.AddComponent<GameOverScreen>();

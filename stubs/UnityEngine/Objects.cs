@@ -172,21 +172,33 @@ namespace UnityEngine
 
         internal void RemoveComponent(Component c)
         {
-            if (c is Behaviour b) b.Deactivate();
-            if (c is MonoBehaviour m && m.awoken) Lifecycle.Call(m, "OnDestroy");
+            if (c is Behaviour b && activeInHierarchy) Lifecycle.Guard(b.Deactivate);
+            if (c is MonoBehaviour m && m.awoken) Lifecycle.Guard(() => Lifecycle.Call(m, "OnDestroy"));
             components.Remove(c);
             c.destroyed = true;
         }
 
+        /// <summary>As in Unity, the whole hierarchy is disabled first, then each behaviour hears OnDestroy.</summary>
         internal void DestroyNow()
         {
             if (destroyed) return;
-            foreach (Transform child in transform.children.ToList()) child.gameObject.DestroyNow();
-            foreach (Component c in components.ToList().Skip(1)) RemoveComponent(c);
+            List<GameObject> hierarchy = SelfAndDescendants().ToList();
+            foreach (GameObject g in hierarchy.Where(g => g.activeInHierarchy))
+            {
+                foreach (Behaviour b in g.components.OfType<Behaviour>()) Lifecycle.Guard(b.Deactivate);
+            }
+            foreach (GameObject g in hierarchy)
+            {
+                foreach (MonoBehaviour m in g.components.OfType<MonoBehaviour>().Where(m => m.awoken))
+                    Lifecycle.Guard(() => Lifecycle.Call(m, "OnDestroy"));
+            }
             transform.SetParent(null);
-            destroyed = true;
-            transform.destroyed = true;
-            all.Remove(this);
+            foreach (GameObject g in hierarchy)
+            {
+                foreach (Component c in g.components) c.destroyed = true;
+                g.destroyed = true;
+                all.Remove(g);
+            }
         }
     }
 
@@ -436,6 +448,13 @@ namespace UnityEngine
                 if (found != null) break;
             }
             return cache[(type, name, parameters)] = found;
+        }
+
+        /// <summary>As Unity does, an exception in one behaviour is logged and the frame goes on.</summary>
+        internal static void Guard(Action call)
+        {
+            try { call(); }
+            catch (Exception e) { Debug.LogException(e); }
         }
 
         internal static void Call(Behaviour target, string name)

@@ -41,11 +41,11 @@ namespace UnityStandIn
             {
                 if (b == null || !b.isActiveAndEnabled || b.started) continue;
                 b.started = true;
-                Guard(() => Lifecycle.Call(b, "Start"));
+                Lifecycle.Guard(() => Lifecycle.Call(b, "Start"));
             }
             foreach (MonoBehaviour b in behaviours)
             {
-                if (b != null && b.started && b.isActiveAndEnabled) Guard(() => Lifecycle.Call(b, "Update"));
+                if (b != null && b.started && b.isActiveAndEnabled) Lifecycle.Guard(() => Lifecycle.Call(b, "Update"));
             }
             foreach (Coroutine c in coroutines.ToList()) c.Tick();
             Input.down.Clear();
@@ -85,13 +85,6 @@ namespace UnityStandIn
             UnityEngine.Advertisements.Advertisement.ResetStandIn();
             AppLovin.ResetStandIn();
             UnityEngine.Purchasing.StandInStore.ResetStandIn();
-        }
-
-        /// <summary>As Unity does, an exception in one behaviour is logged and the frame goes on.</summary>
-        private static void Guard(Action call)
-        {
-            try { call(); }
-            catch (Exception e) { Debug.LogException(e); }
         }
     }
 }
