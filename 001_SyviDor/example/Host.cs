@@ -193,6 +193,14 @@ public class Host
         return panel;
     }
 
+    /// <summary>A top-level panel that stays hidden until the game shows it.</summary>
+    private GameObject MakeProcessingPanel()
+    {
+        GameObject panel = Make("ProcessingPanel");
+        roots.Remove(panel);
+        return panel;
+    }
+
     private static void SetField(object target, string field, object value)
     {
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
@@ -201,7 +209,7 @@ public class Host
     private void BuildMainMenu()
     {
         GameObject fade = MakeFadePanel();
-        GameObject processing = Make("ProcessingPanel");
+        GameObject processing = MakeProcessingPanel();
         GameObject root = Make("MainMenu");
         MainMenuManager menu = root.AddComponent<MainMenuManager>();
         menu.Panel = fade;
@@ -223,8 +231,6 @@ public class Host
             SetField(listener, "_notificationSprite", new Sprite { name = "notification" });
             badge.AddComponent<Button>().onClick.AddListener(listener.ClearNotifications);
         }
-        processing.SetActive(false);
-        roots.Remove(processing);
     }
 
     private void BuildLevelSelection()
@@ -264,7 +270,7 @@ public class Host
     private void BuildStore()
     {
         GameObject fade = MakeFadePanel();
-        GameObject processing = Make("ProcessingPanel");
+        GameObject processing = MakeProcessingPanel();
         GameObject root = Make("Store");
         StoreManager store = root.AddComponent<StoreManager>();
         store.Panel = fade;
@@ -283,14 +289,12 @@ public class Host
             skin.buttonText = MakeText("Label_" + id, buy.gameObject);
             skins._Skins.Add(buy.gameObject);
         }
-        processing.SetActive(false);
-        roots.Remove(processing);
     }
 
     private void BuildSettings()
     {
         GameObject fade = MakeFadePanel();
-        GameObject processing = Make("ProcessingPanel");
+        GameObject processing = MakeProcessingPanel();
         GameObject root = Make("Settings");
         SettingsManager settings = root.AddComponent<SettingsManager>();
         settings.Panel = fade;
@@ -302,8 +306,6 @@ public class Host
         settings.MuteSfx = Make("MuteSfx", root).AddComponent<Toggle>();
         settings.TestEffect = Make("TestEffect", root).AddComponent<AudioSource>();
         MakeButton("SignIn", root, settings.SignIntoGooglePlay);
-        processing.SetActive(false);
-        roots.Remove(processing);
     }
 
     /// <summary>The tutorial (1), infinite (2) and level scenes (3 to 6) share one layout.</summary>

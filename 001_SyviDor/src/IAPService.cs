@@ -47,17 +47,10 @@ internal class IAPService : IHostedService, IStoreListener
     }
 
     /// <summary>
-    /// The answer comes back through ProcessPurchase or OnPurchaseFailed. Before the store is
-    /// ready the purchase cannot start, so the processing panel is closed at once.
+    /// The answer comes back through ProcessPurchase or OnPurchaseFailed.
     /// </summary>
     public void BuyNonConsumable(string id)
     {
-        if (_controller == null)
-        {
-            Debug.LogError("Store not initialised, cannot buy " + id);
-            SkinManager.CloseProcessingPanel();
-            return;
-        }
         _controller.InitiatePurchase(id);
     }
 

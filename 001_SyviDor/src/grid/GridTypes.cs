@@ -28,7 +28,6 @@ namespace grid {
     /// </summary>
     public enum GridControl {
         All,
-        ComboScreenShake,
-        None
+        ComboScreenShake
     }
 }
