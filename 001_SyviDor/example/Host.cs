@@ -48,12 +48,13 @@ public class Host
     {
         string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0) return "";
-        GameObject target = words.Length > 1 ? GameObject.Find(words[1]) : null;
+        string name = words.Length > 1 ? words[1] : "";
+        GameObject target = GameObject.Find(name);
         switch (words[0])
         {
             case "click":
                 Button button = target?.GetComponent<Button>();
-                if (button == null || !button.interactable) return "no active button " + (words.Length > 1 ? words[1] : "");
+                if (button == null || !button.interactable) return "no active button " + name;
                 button.onClick.Invoke();
                 break;
             case "escape":
@@ -61,13 +62,13 @@ public class Host
                 break;
             case "slider":
                 Slider slider = target?.GetComponent<Slider>();
-                if (slider == null || words.Length < 3) return "no slider " + (words.Length > 1 ? words[1] : "");
+                if (slider == null || words.Length < 3) return "no slider " + name;
                 slider.value = float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture);
                 foreach (IPointerUpHandler handler in target.GetComponentsInChildren<IPointerUpHandler>()) handler.OnPointerUp(new PointerEventData());
                 break;
             case "toggle":
                 Toggle toggle = target?.GetComponent<Toggle>();
-                if (toggle == null || words.Length < 3) return "no toggle " + (words.Length > 1 ? words[1] : "");
+                if (toggle == null || words.Length < 3) return "no toggle " + name;
                 toggle.isOn = words[2] == "on";
                 break;
             case "wait":

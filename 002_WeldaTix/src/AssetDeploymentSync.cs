@@ -44,14 +44,16 @@ namespace WeldaTix
             AssetObject loadedDBAsset = new LocalAsset(metagamePath, true).GetAsyncObject();
             yield return loadedDBAsset;
 
+            // text decodes the file on each read, so it is read once.
+            string metagameText = loadedDBAsset.text;
             bool loaded = false;
-            if (coreProperties != null && loadedDBAsset.text != null && loadedDBAsset.text.Length > 0)
+            if (coreProperties != null && !string.IsNullOrEmpty(metagameText))
             {
                 var properties = new AssetDeploymentCoreProperties(coreProperties.apiKey,
                     coreProperties.deployment,
                     coreProperties.manifest,
                     coreProperties.manifestURL,
-                    loadedDBAsset.text,
+                    metagameText,
                     coreProperties.localAssets,
                     coreProperties.metagameVersionSelector,
                     coreProperties._enablePeriodicBackgroundDownloads);

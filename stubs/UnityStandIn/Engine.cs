@@ -37,9 +37,9 @@ namespace UnityStandIn
 
             List<MonoBehaviour> behaviours = GameObject.all.ToList()
                 .SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
-            foreach (MonoBehaviour b in behaviours.Where(b => !b.started).ToList())
+            foreach (MonoBehaviour b in behaviours)
             {
-                if (b == null || !b.isActiveAndEnabled || b.started) continue;
+                if (b.started || b == null || !b.isActiveAndEnabled) continue;
                 b.started = true;
                 Lifecycle.Guard(() => Lifecycle.Call(b, "Start"));
             }
