@@ -64,11 +64,11 @@ namespace Tests
             Assert.Equal(HexColor.START, loader.levelGrid[0][0].color);
 
             HexColor[] picks = { HexColor.PURPLE, HexColor.BLUE, HexColor.GREEN, HexColor.PURPLE };
-            int[] turned = { 1, 11, 18, 33 };
+            int[] joins = { 10, 7, 15, 3 };
             int[] region = { 11, 18, 33, 36 };
             for (int i = 0; i < picks.Length; i++)
             {
-                Assert.Equal(turned[i], loader.ChangeGridToColor(picks[i]));
+                Assert.Equal(joins[i], loader.ChangeGridToColor(picks[i]));
                 Engine.Run(0.5f);
                 List<Hexagon> joined = Tiles(loader).Where(t => t.visited).ToList();
                 Assert.Equal(region[i], joined.Count);

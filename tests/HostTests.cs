@@ -109,7 +109,7 @@ namespace Tests
             Assert.Contains("LevelText: Level 1", host.Screen());
             Do(host, "click Purple");
             Assert.Contains("MovesText: 6", host.Screen());
-            Assert.Contains("ScoreText: 10", host.Screen());
+            Assert.Contains("ScoreText: 110", host.Screen());
             Do(host, "click Blue", "click Green", "click Purple", "wait 2.5");
             Assert.Contains("LevelText: Level 2", host.Screen());
 
@@ -142,6 +142,7 @@ namespace Tests
             Assert.Contains("(Pink)", host.Screen());
             PlayUntil(host, () => Grid.infiniteLevelNumber == 4, "Blue", "Purple", "Green", "Pink");
             Do(host, "wait 2.5");
+            Assert.DoesNotContain("RoundText", host.Screen());
             Assert.Equal(8, GameObject.Find("Managers").GetComponent<GridLoader>().levelGrid.Length);
             Assert.DoesNotContain("(Pink)", host.Screen());
             Assert.True(Grid.movesRemaining > 10);

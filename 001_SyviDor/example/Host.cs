@@ -91,7 +91,7 @@ public class Host
         foreach (GameObject g in shown)
         {
             Text text = g.GetComponent<Text>();
-            if (text != null && text.text != "" && text.crossFadeAlpha > 0) screen.AppendLine(g.name + ": " + text.text.Replace("\n", " / "));
+            if (text != null && text.text != "" && text.crossFadeAlpha > 0 && text.color.a > 0) screen.AppendLine(g.name + ": " + text.text.Replace("\n", " / "));
             if (g.name.EndsWith("Panel") && g.GetComponent<Animator>() == null || g.name.EndsWith("Prompt") || g.name == "GameOver")
                 screen.AppendLine("[" + g.name + " shown]");
             Slider slider = g.GetComponent<Slider>();
