@@ -68,6 +68,7 @@ namespace Tests
             foreach (string folder in new[] { "files/", "analytics/", "analytics_tmp/" })
                 Assert.True(Directory.Exists(AssetManager.CachePath + folder));
             JObject init = Batches.WaitFor("gw_sdkInit");
+            Batches.WaitFor("gw_sessionStart");
             Assert.Equal("sdk-test-key", (string)init["id"]["api"]);
             Assert.Equal("linux", (string)init["device"]["platform"]);
         }

@@ -457,13 +457,16 @@ namespace UnityEngine
             catch (Exception e) { Debug.LogException(e); }
         }
 
-        internal static void Call(Behaviour target, string name)
+        /// <summary>Calls the message with no parameter or, where it is declared with one, with argument.</summary>
+        internal static void Call(Behaviour target, string name, object argument = null)
         {
             MethodInfo method = Find(target.GetType(), name, 0);
+            object[] arguments = null;
+            if (method == null && argument != null && (method = Find(target.GetType(), name, 1)) != null) arguments = new[] { argument };
             if (method == null) return;
             try
             {
-                object result = method.Invoke(target, null);
+                object result = method.Invoke(target, arguments);
                 if (result is IEnumerator routine && target is MonoBehaviour m) m.StartCoroutine(routine);
             }
             catch (TargetInvocationException e)

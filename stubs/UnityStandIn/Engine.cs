@@ -1,6 +1,7 @@
 // The engine stand-in's own frame driver (outside Unity's names). Unity would step frames
 // itself; a host or a test calls Step to run one frame: time advances, new behaviours Start,
-// every active behaviour Updates, coroutines resume, and a requested scene load happens last.
+// on the first frame the active behaviours get OnApplicationFocus, every active behaviour
+// Updates, coroutines resume, and a requested scene load happens last.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,6 +14,7 @@ namespace UnityStandIn
     {
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         private static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>();
+        private static bool focusSent;
 
         /// <summary>Scene names by build index, as a build's scene list would give them.</summary>
         public static string[] SceneNames = new string[0];
@@ -43,6 +45,15 @@ namespace UnityStandIn
                 b.started = true;
                 Lifecycle.Guard(() => Lifecycle.Call(b, "Start"));
             }
+            if (!focusSent)
+            {
+                // As Unity does when the application starts and gains focus.
+                focusSent = true;
+                foreach (MonoBehaviour b in behaviours)
+                {
+                    if (b != null && b.isActiveAndEnabled) Lifecycle.Guard(() => Lifecycle.Call(b, "OnApplicationFocus", true));
+                }
+            }
             foreach (MonoBehaviour b in behaviours)
             {
                 if (b != null && b.started && b.isActiveAndEnabled) Lifecycle.Guard(() => Lifecycle.Call(b, "Update"));
@@ -71,7 +82,7 @@ namespace UnityStandIn
             return true;
         }
 
-        /// <summary>Destroys every object and clears scenes, time, keys, player preferences and the service stand-ins' state.</summary>
+        /// <summary>Destroys every object and clears scenes, time, keys, player preferences and the service stand-ins' state; the next frame is a first frame again.</summary>
         public static void Reset()
         {
             foreach (GameObject go in GameObject.all.ToList()) UnityEngine.Object.Destroy(go);
@@ -81,6 +92,7 @@ namespace UnityStandIn
             PlayerPrefs.DeleteAll();
             Time.time = Time.timeSinceLevelLoad = 0;
             QuitRequested = false;
+            focusSent = false;
             GooglePlayGames.PlayGamesPlatform.ResetStandIn();
             UnityEngine.Advertisements.Advertisement.ResetStandIn();
             AppLovin.ResetStandIn();
