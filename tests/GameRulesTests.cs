@@ -5,6 +5,7 @@ using Assets.Scripts.Services;
 using GooglePlayGames;
 using grid;
 using UnityEngine;
+using UnityEngine.Advertisements;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using UnityStandIn;
@@ -102,22 +103,43 @@ namespace Tests
             Boot();
             var achievements = ServiceManager.GetService<AchievementService>();
             for (int i = 0; i < 6; i++) achievements.Increment(PlayerPreferenceKeys.TotalLevel);
+            achievements.Increment(PlayerPreferenceKeys.TotalTilesTurned, 600);
             achievements.Complete(PlayerPreferenceKeys.HexCombo);
             achievements.Complete(PlayerPreferenceKeys.HexCombo);
 
             Assert.Equal(new[] { "ACHIEVEMENT_ID_LEVELS_5", "ACHIEVEMENT_ID_HEX_COMBO" },
                 PlayGamesPlatform.ReportedProgress.Select(r => r.Key));
             Assert.All(PlayGamesPlatform.ReportedProgress, r => Assert.Equal(100.0, r.Value));
-            Assert.Equal(5, PlayerPrefs.GetInt(PlayerPreferenceKeys.TotalLevel));
+            Assert.Equal(6, PlayerPrefs.GetInt(PlayerPreferenceKeys.TotalLevel));
             Assert.Equal(1, PlayerPrefs.GetInt(PlayerPreferenceKeys.HexCombo));
             Assert.True(ServiceManager.GetService<NotificationService>().HasNotifications(NotificationType.Achievement));
 
-            // After a restart the saved counter is read back: five more levels earn only the next one.
+            // A second service manager leaves the first one's services in place.
+            Host();
+            Assert.Same(achievements, ServiceManager.GetService<AchievementService>());
+
+            // After a restart the saved counters are read back: four more levels and 400 more
+            // tiles earn only the next ones.
             Object.Destroy(GameObject.Find("Services"));
             PlayGamesPlatform.ReportedProgress.Clear();
             Host();
-            for (int i = 0; i < 5; i++) ServiceManager.GetService<AchievementService>().Increment(PlayerPreferenceKeys.TotalLevel);
-            Assert.Equal(new[] { "ACHIEVEMENT_ID_LEVELS_10" }, PlayGamesPlatform.ReportedProgress.Select(r => r.Key));
+            for (int i = 0; i < 4; i++) ServiceManager.GetService<AchievementService>().Increment(PlayerPreferenceKeys.TotalLevel);
+            ServiceManager.GetService<AchievementService>().Increment(PlayerPreferenceKeys.TotalTilesTurned, 400);
+            Assert.Equal(new[] { "ACHIEVEMENT_ID_LEVELS_10", "ACHIEVEMENT_ID_TILES_1000" }, PlayGamesPlatform.ReportedProgress.Select(r => r.Key));
+        }
+
+        [Fact]
+        public void ARewardIsPaidOnlyForItsOwnFinishedAd()
+        {
+            Boot();
+            var ads = ServiceManager.GetService<AdService>();
+            var paid = new List<bool>();
+            Advertisement.SkipNextAd = true;
+            ads.PlayRewardAd(success => paid.Add(success));
+            ads.PlayRewardAd(success => paid.Add(success));
+            // A later plain ad shown by the fallback network pays no reward.
+            AppLovin.ShowInterstitial();
+            Assert.Equal(new[] { false, true }, paid);
         }
 
         [Fact]

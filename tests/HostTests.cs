@@ -132,6 +132,10 @@ namespace Tests
             Assert.Contains(PlayGamesPlatform.ReportedScores, s => s.Value == score);
             Assert.True(ServiceManager.GetService<NotificationService>().HasNotifications(NotificationType.Highscore));
 
+            // A skipped ad leaves the game-over screen up, and the continue can be tried again.
+            UnityEngine.Advertisements.Advertisement.SkipNextAd = true;
+            Do(host, "click ContinueForAd");
+            Assert.Contains("FinalScore", host.Screen());
             Do(host, "click ContinueForAd");
             Assert.Equal(5, Grid.movesRemaining);
             PlayUntil(host, () => host.Screen().Contains("FinalScore"), "Blue", "Purple");
@@ -195,6 +199,9 @@ namespace Tests
 
             Do(host, "click Skin_NEON");
             Assert.Contains("Skin_NEON: Selected", host.Screen());
+            Do(host, "click Skin_PLATFORM");
+            Assert.Equal((1UL, 1UL), (PlayGamesPlatform.EventCounts["ACHIEVEMENT_ID_NEON"], PlayGamesPlatform.EventCounts["ACHIEVEMENT_ID_PLATFORM"]));
+            Batches.WaitFor("HexMerge_Store_Ad_Platform");
             Assert.Contains("Skin_DEFAULT: UnLocked", host.Screen());
             Do(host, "click Skin_ANIMAL");
             Assert.Contains("Skin_ANIMAL: Locked", host.Screen());

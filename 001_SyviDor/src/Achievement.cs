@@ -70,7 +70,7 @@ public class Achievement : IAchievement, IAchievementReset {
     }
 
     /// <summary>
-    /// Posts each newly met condition once and saves the counter only when something unlocks.
+    /// Posts each newly met condition once and saves the counter.
     /// </summary>
     private void IncrementalEvaluation() {
         foreach (KeyValuePair<Condition, AchievementDetails> comparison in _conditions) {
@@ -79,9 +79,9 @@ public class Achievement : IAchievement, IAchievementReset {
                 _googlePlayService.PostAchievement(comparison.Value.AchievementID);
                 _conditions[comparison.Key].Status = true;
                 ServiceManager.GetService<NotificationService>().AddNotification(NotificationType.Achievement, new NotificationDetial());
-                PlayerPrefs.SetInt(_saveName, _value);
             }
         }
+        PlayerPrefs.SetInt(_saveName, _value);
     }
 
     public void Reset()

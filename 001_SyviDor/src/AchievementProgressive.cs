@@ -75,8 +75,7 @@ public class AchievementProgressive : IAchievement, IAchievementProgressive
     }
 
     /// <summary>
-    /// Each newly crossed threshold is posted once and the total is saved then. Increments that
-    /// unlock nothing are not saved.
+    /// Each newly crossed threshold is posted once, and the total is saved.
     /// </summary>
     private void IncrementalEvaluation()
     {
@@ -88,9 +87,9 @@ public class AchievementProgressive : IAchievement, IAchievementProgressive
                 _googlePlayService.PostAchievement(comparison.Value.AchievementID);
                 _conditions[comparison.Key].Status = true;
                 ServiceManager.GetService<NotificationService>().AddNotification(NotificationType.Achievement, new NotificationDetial());
-                PlayerPrefs.SetInt(_saveName, _value);
             }
         }
+        PlayerPrefs.SetInt(_saveName, _value);
     }
 
     private int _value;

@@ -45,7 +45,7 @@ internal class AdService : IHostedService {
     }
 
     public void PlayRewardAd(RewardCallback cb) {
-        if (Advertisement.IsReady()) {
+        if (Advertisement.IsReady("rewardedVideo")) {
             string zoneId = "rewardedVideo";
             ShowOptions options = new ShowOptions();
             // Reward is paid from the result callback, only when the video finishes.
@@ -64,12 +64,11 @@ internal class AdService : IHostedService {
     }
 
     /// <summary>
-    /// Skipped or failed videos invoke nothing, so the caller gets no false.
+    /// Skipped or failed videos give the caller false.
     /// </summary>
     public void RewardCallbackUnity(ShowResult result) {
-        if (result == ShowResult.Finished) {
-            callback.Invoke(true);
-        }
+        callback.Invoke(result == ShowResult.Finished);
+        callback = null;
     }
 
     public void Update(float elapsedTime) {}
@@ -79,9 +78,11 @@ internal class AdService : IHostedService {
         if (ev.Contains("DISPLAYEDINTER")) {
             // The AppLovin fallback pays as soon as the interstitial is displayed.
             callback?.Invoke(true);
+            callback = null;
         }
         else if (ev.Contains("LOADREWARDEDFAILED")) {
             callback?.Invoke(false);
+            callback = null;
         }
         else if (ev.Contains("HIDDENREWARDED")) {
             // Loads the next rewarded ad after one closes, so it is ready next time.

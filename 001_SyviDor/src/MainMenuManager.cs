@@ -89,8 +89,11 @@ class MainMenuManager : MonoBehaviour
             // On Android, back moves the app to the background instead of quitting it.
             if (Application.platform == RuntimePlatform.Android)
             {
-                AndroidJavaObject currentActivity = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity");
-                currentActivity.Call<bool>("moveTaskToBack",true);
+                using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+                using (AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
+                {
+                    currentActivity.Call<bool>("moveTaskToBack",true);
+                }
             }
             else
             {

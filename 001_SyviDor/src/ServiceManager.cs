@@ -15,10 +15,9 @@ public class ServiceManager : MonoBehaviour
     
     private void Awake()
     {
-        // A second manager destroys its object, yet the rest of Awake still runs and rebuilds the
-        // map.
+        // A second manager destroys its object and leaves the map to the first.
         if(instance == null ) { instance = this;  }
-        else if(instance != this) { Destroy(gameObject);  }
+        else if(instance != this) { Destroy(gameObject); return; }
         // Insertion order is the intended Initialise order; PlayerService precedes MusicService
         // and SoundControllerService, which read it.
         _hostedServices = new Dictionary<Type, IHostedService>();

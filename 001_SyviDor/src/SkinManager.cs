@@ -99,7 +99,7 @@ public class SkinManager : MonoBehaviour
                     if (success)
                     {
                         CompletePurchase(SkinMapper.IapMapper[id]);
-                        Api.SendAnalyticsEvent("HexMerge_Store_Ad_Neon");
+                        Api.SendAnalyticsEvent("HexMerge_Store_Ad_Platform");
                     }
                 });
             }

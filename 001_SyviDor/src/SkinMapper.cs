@@ -35,7 +35,7 @@ class SkinMapper
         {Skins.NEON, "ACHIEVEMENT_ID_NEON"},
         {Skins.SHADOW, "ACHIEVEMENT_ID_SHADOW" },
         {Skins.WAVEY, "ACHIEVEMENT_ID_WAVEY" },
-        {Skins.PLATFORM, "ACHIEVEMENT_ID_NEON" },
+        {Skins.PLATFORM, "ACHIEVEMENT_ID_PLATFORM" },
     };
 
     /// <summary>

@@ -201,7 +201,7 @@ public class UIManager : MonoBehaviour
 
     /// <summary>
     /// Only one ad continue is offered per game; a success grants 5 extra moves and resets the
-    /// stored ad count.
+    /// stored ad count, and an ad that fails brings the game-over screen back.
     /// </summary>
     public void ContinueForAd()
     {
@@ -226,6 +226,8 @@ public class UIManager : MonoBehaviour
                 else
                 {
                     Panel.SetActive(false);
+                    gridManager.hasPlayerWatchedAd = false;
+                    gridManager.GameOverScreen.gameObject.SetActive(true);
                 }
             });
         }

@@ -25,6 +25,8 @@ namespace UnityEngine.Advertisements
 
         public static bool IsReady() { return initialized; }
 
+        public static bool IsReady(string placementId) { return initialized; }
+
         public static void Show() { Show(null, null); }
 
         public static void Show(string placementId, ShowOptions options)

@@ -281,12 +281,13 @@ namespace UnityEngine
     }
 
     /// <summary>Present only so Android-only branches compile; the platform is never Android here.</summary>
-    public class AndroidJavaObject
+    public class AndroidJavaObject : IDisposable
     {
         public AndroidJavaObject(string className, params object[] args) { throw new PlatformNotSupportedException(className); }
         protected AndroidJavaObject() { }
         public T Call<T>(string method, params object[] args) { throw new PlatformNotSupportedException(method); }
         public T GetStatic<T>(string field) { throw new PlatformNotSupportedException(field); }
+        public void Dispose() { }
     }
 
     public class AndroidJavaClass : AndroidJavaObject

@@ -45,7 +45,7 @@ namespace Assets.Scripts.Services
                     eventDetail.Call();
                 }
             }
-            _TimedEventTick = 1.0f;
+            _TimedEventTick += _TickSpeed;
         }
 
         public int RegisterTimedEvent(TimedEvenCallback callback, int interval)
