@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -63,6 +64,9 @@ namespace Tests
         public void InitialiseMakesTheCacheAndRecordsTheSdkInit()
         {
             Batches.Fresh();
+            // A history file left empty, as by a crash while it was saved, starts a new history.
+            Directory.CreateDirectory(AssetManager.CachePath);
+            File.WriteAllText(AssetManager.CachePath + "analytics_persistent.json", "");
             Api.Initialise("sdk-test-key", "secret");
 
             foreach (string folder in new[] { "files/", "analytics/", "analytics_tmp/" })
@@ -88,6 +92,19 @@ namespace Tests
             Assert.Equal("sword", hero.GetEntity("weapon").Key);
             Assert.Equal(7, (int)hero.GetNumber("weapon", "damage"));
             Assert.Equal("", Api.GetEntity("dragon").Key);
+            Assert.Equal(0, (int)Api.GetEntity("dragon").GetNumber("lives"));
+
+            // Numbers are read the same under a locale with a decimal comma.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal((2.5, 2.5f), ((double)hero.GetNumber("speed"), (float)hero.GetNumber("speed")));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

@@ -6,6 +6,8 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
 using Newtonsoft.Json.Linq;
 using UnityStandIn;
 using WeldaTix;
@@ -16,7 +18,7 @@ namespace Tests
 {
     /// <summary>
     /// Runs the deployment server stand-in on a free loopback port over a copy of its shipped
-    /// deployments, and points the engine stand-in at it.
+    /// deployments (or with another deployment.json for them), and points the engine stand-in at it.
     /// </summary>
     public sealed class Server : IDisposable
     {
@@ -24,7 +26,7 @@ namespace Tests
         public string Metagame { get { return Path.Combine(Folder, "YOUR_SYVIDOR_DEBUG_API_KEY", "main", "metagame.json"); } }
         private readonly Process process;
 
-        public Server()
+        public Server(string deployment = null)
         {
             foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "deployments"), "*", SearchOption.AllDirectories))
             {
@@ -32,10 +34,8 @@ namespace Tests
                 Directory.CreateDirectory(Path.GetDirectoryName(copy));
                 File.Copy(file, copy);
             }
-            var socket = new TcpListener(IPAddress.Loopback, 0);
-            socket.Start();
-            int port = ((IPEndPoint)socket.LocalEndpoint).Port;
-            socket.Stop();
+            if (deployment != null) File.WriteAllText(Path.Combine(Path.GetDirectoryName(Metagame), "deployment.json"), deployment);
+            int port = FreePort();
             process = Process.Start(new ProcessStartInfo("dotnet")
             {
                 ArgumentList = { Path.Combine(AppContext.BaseDirectory, "DeploymentServer.dll"), "--port", port.ToString(), "--deployments", Folder, "--received", Path.Combine(Folder, "received.jsonl") },
@@ -46,6 +46,15 @@ namespace Tests
             process.BeginErrorReadLine();
             Assert.StartsWith("listening", process.StandardOutput.ReadLine());
             Environment.SetEnvironmentVariable("UNITY_STANDIN_SERVER", "http://127.0.0.1:" + port);
+        }
+
+        public static int FreePort()
+        {
+            var socket = new TcpListener(IPAddress.Loopback, 0);
+            socket.Start();
+            int port = ((IPEndPoint)socket.LocalEndpoint).Port;
+            socket.Stop();
+            return port;
         }
 
         public List<JObject> Received()
@@ -107,7 +116,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ACorruptAssetFallsBackOrFails()
+        public void ACorruptOrMissingDatabaseFallsBackOrFails()
         {
             using (var server = new Server())
             {
@@ -118,6 +127,52 @@ namespace Tests
                 server.WaitForUpload("gw_downloadFailed");
 
                 Assert.Equal(Api.CallbackEvent.DB_LOAD_FAILED, Sync());
+            }
+            // A manifest that lists no database.
+            using (var server = new Server("{ \"manifest_revision\": 1, \"project_id\": \"p\" }"))
+            {
+                Assert.Equal(Api.CallbackEvent.DB_READY, Sync("TestData/metagame.json"));
+                Assert.Equal(3, (int)Api.GetEntity("hero").GetNumber("lives"));
+
+                Assert.Equal(Api.CallbackEvent.DB_LOAD_FAILED, Sync());
+            }
+        }
+
+        [Fact]
+        public void AManifestThatDoesNotParseIsPassedOverAndCheckedAgain()
+        {
+            int port = Server.FreePort(), asked = 0;
+            var listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Start();
+            new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        HttpListenerContext context = listener.GetContext();
+                        if (context.Request.Url.AbsolutePath.EndsWith("_manifest")) Interlocked.Increment(ref asked);
+                        context.Response.OutputStream.Write(Encoding.UTF8.GetBytes("WeldaTix-Manifest 1\n<html>busy</html>"));
+                        context.Response.Close();
+                    }
+                }
+                catch (HttpListenerException) { }
+            }) { IsBackground = true }.Start();
+            Environment.SetEnvironmentVariable("UNITY_STANDIN_SERVER", "http://127.0.0.1:" + port);
+            try
+            {
+                Batches.Fresh();
+                Api.Initialise("YOUR_SYVIDOR_DEBUG_API_KEY", "secret");
+                Api.SyncGameData(status => { }, null);
+                Assert.True(Engine.RunUntil(() => asked == 1));
+                Api.SyncGameData(status => { }, null);
+                Assert.True(Engine.RunUntil(() => asked == 2, 5f));
+            }
+            finally
+            {
+                listener.Close();
+                Environment.SetEnvironmentVariable("UNITY_STANDIN_SERVER", null);
             }
         }
 

@@ -20,8 +20,7 @@ namespace WeldaTix
         /// <param name="unloadAllLoadedObjects">Whether or not to unload assets which have been instantiated referencing this bundle</param>
         public void Unload(bool unloadAllLoadedObjects)
         {
-            // Guards an asset whose bundle field was never set; nothing in this class assigns it,
-            // so this call only runs if the field is set elsewhere.
+            // Guards an asset whose bundle was never loaded through assetBundle.
             if (bundle != null)
             {
                 bundle.Unload(unloadAllLoadedObjects);
@@ -60,11 +59,10 @@ namespace WeldaTix
         {
             get
             {
-                // Each access builds a new bundle from the bytes, so reading this property twice
-                // loads the same bundle twice.
+                // The bundle is built from the bytes on the first access and kept for Unload.
                 if ((CheckLoaded() == true) && (this.file.bytes != null))
                 {
-                    return AssetBundle.LoadFromMemory(this.file.bytes);
+                    return bundle ?? (bundle = AssetBundle.LoadFromMemory(this.file.bytes));
                 }
                 return null;
             }
@@ -363,16 +361,18 @@ namespace WeldaTix
                 SerializeableDictionary<string, LocalAsset> newAssetList = new SerializeableDictionary<string, LocalAsset>(assetList);
 
                 //Pull out the metagame config database asset and load it
-                LocalAsset metagameAsset = newAssetList["catalyst://metagame"];
-                var loadedConfigAsset = metagameAsset.GetAsyncObject();
-                yield return loadedConfigAsset;
+                AssetObject loadedConfigAsset = null;
+                if (newAssetList.ContainsKey("catalyst://metagame"))
+                {
+                    loadedConfigAsset = newAssetList["catalyst://metagame"].GetAsyncObject();
+                    yield return loadedConfigAsset;
+                }
 
                 //If we didn't parse a config database correctly
-                if (loadedConfigAsset.text == null || loadedConfigAsset.text.Length == 0)
+                if (loadedConfigAsset == null || loadedConfigAsset.text == null || loadedConfigAsset.text.Length == 0)
                 {
                     Logging.LogInternal("Metagame DB is missing from manifest or invalid.");
-                    // If there is no fallback path, an empty database still counts as success, and
-                    // the update below carries empty text.
+                    // Without a fallback path the sync fails, and the live database stays.
                     if (_syncRequest != null && _syncRequest._fallbackPath != null)
                     {
                         var fallbackAsset = new LocalAsset(_syncRequest._fallbackPath, true);
@@ -384,10 +384,12 @@ namespace WeldaTix
                             metagameSyncSuccess = false;
                         }
                     }
+                    else
+                        metagameSyncSuccess = false;
                 }
 
                 //save temp manifest and load the metagame db
-                File.WriteAllBytes(AssetManager.GetCachedPathForFile(ManifestUpdateFilename(coreProperties.apiKey, coreProperties.deployment)), Encoding.ASCII.GetBytes(latestRemoteManifestContents));
+                File.WriteAllBytes(AssetManager.GetCachedPathForFile(ManifestUpdateFilename(coreProperties.apiKey, coreProperties.deployment)), Encoding.UTF8.GetBytes(latestRemoteManifestContents));
                 if (metagameSyncSuccess)
                 {
                     Logging.LogInternal("Update complete.");
@@ -734,12 +736,21 @@ namespace WeldaTix
                             else
                                 if (manifestFile.error == null && manifestFile.text != null && manifestFile.text.Length > 0)
                             {
-                                // An unparseable remote manifest would throw here, because the
-                                // parse result is used without a null check.
-                                bool atLeastCached = ManifestParser.Parse(manifestFile.text).version > coreProperties.manifest.version;
+                                // A remote manifest that does not parse is passed over, as a failed
+                                // download is, and the loop goes on checking.
+                                Manifest remoteManifest = null;
+                                try
+                                {
+                                    remoteManifest = ManifestParser.Parse(manifestFile.text);
+                                }
+                                catch (Exception e)
+                                {
+                                    Logging.LogWarningInternal("Error parsing deployment manifest:" + e.Message);
+                                }
+                                bool atLeastCached = remoteManifest != null && remoteManifest.version > coreProperties.manifest.version;
                                 // An explicit sync request accepts even a same-or-older manifest,
-                                // so a requested sync always proceeds to download.
-                                if (_syncRequest != null || atLeastCached)
+                                // so a requested sync proceeds to download any manifest that parses.
+                                if (remoteManifest != null && (_syncRequest != null || atLeastCached))
                                 {
                                     if (atLeastCached)
                                     {
@@ -748,11 +759,13 @@ namespace WeldaTix
 
                                     updateAvailable = true;
                                     latestRemoteManifestContents = manifestFile.text;
+                                    manifestFile.Dispose();
                                     // Continue skips the one-second wait, so the download starts
                                     // on the next loop pass.
                                     continue;
                                 }
                             }
+                            manifestFile.Dispose();
                         }
                         else
                         {

@@ -79,9 +79,8 @@ namespace WeldaTix
         {
             if (path.Length > 0)
             {
-                // This dictionary must be set before any lookup, since the constructors leave it
-                // null.
-                if (properties.ContainsKey(path[0]))
+                // An empty entity has no dictionary, since the constructors leave it null.
+                if (properties != null && properties.ContainsKey(path[0]))
                 {
                     if (path.Length > 1)
                     {

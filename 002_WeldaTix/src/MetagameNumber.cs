@@ -39,9 +39,8 @@ namespace WeldaTix
         {
             try
             {
-                // double.Parse uses the current culture, so the decimal separator in the text must
-                // match the device locale.
-                return double.Parse( rhs.value );
+                // The text is read with the invariant culture, whatever the device locale.
+                return double.Parse( rhs.value, System.Globalization.CultureInfo.InvariantCulture );
             } 
             catch( System.Exception e )
             {
@@ -56,7 +55,7 @@ namespace WeldaTix
         {
             try
             {
-                return float.Parse( rhs.value );
+                return float.Parse( rhs.value, System.Globalization.CultureInfo.InvariantCulture );
             }
             catch( System.Exception e )
             {

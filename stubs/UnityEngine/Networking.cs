@@ -75,7 +75,7 @@ namespace UnityEngine
     }
 
     /// <summary>A GET started at construction; yield it, or poll isDone.</summary>
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         private readonly Task<(long, byte[], string)> task;
 
@@ -86,6 +86,7 @@ namespace UnityEngine
         public string error { get { return isDone ? task.Result.Item3 : null; } }
         public byte[] bytes { get { return isDone && task.Result.Item3 == null ? task.Result.Item2 : null; } }
         public string text { get { return bytes == null ? "" : Encoding.UTF8.GetString(bytes); } }
+        public void Dispose() { }
     }
 }
 

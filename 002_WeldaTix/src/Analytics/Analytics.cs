@@ -135,11 +135,12 @@ namespace WeldaTix.Analytics
             }
         }
 
-        void OnApplicationFocus()
+        void OnApplicationFocus(bool hasFocus)
         {
-            // Unity sends this message both when focus is gained and when it is lost, so a session
-            // start is recorded each time.
-            SubmitEvent("gw_sessionStart");
+            // Unity sends this message both when focus is gained and when it is lost; a session
+            // starts only on a gain.
+            if (hasFocus)
+                SubmitEvent("gw_sessionStart");
         }
     }
 }

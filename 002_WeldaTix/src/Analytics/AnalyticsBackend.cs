@@ -92,17 +92,17 @@ namespace WeldaTix.Analytics
 
             Flush(false, out sentFilePaths, out requests);
 
-            // Only index 0 is sent on each pass. It is null when the first listed file held no
-            // records.
-            if (requests.Length != 0 && requests[0] != null)
+            // Only the first request is sent on each pass; files that held no records have none.
+            int sent = Array.FindIndex(requests, request => request != null);
+            if (sent >= 0)
             {
-                yield return requests[0].Send();
-                Logging.LogInternal(String.Format("Analytics server returned {0}", requests[0].responseCode));
+                yield return requests[sent].Send();
+                Logging.LogInternal(String.Format("Analytics server returned {0}", requests[sent].responseCode));
 
                 // Only 204 counts as accepted. Any other code keeps the file for a later pass.
-                if (requests[0].responseCode == 204)
+                if (requests[sent].responseCode == 204)
                 {
-                    File.Delete(sentFilePaths[0]);
+                    File.Delete(sentFilePaths[sent]);
                 }
                 else
                 {
@@ -129,7 +129,7 @@ namespace WeldaTix.Analytics
 
             foreach (var req in requests)
             {
-                req.Send();
+                req?.Send();
             }
         }
 

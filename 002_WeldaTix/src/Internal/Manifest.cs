@@ -140,7 +140,7 @@ namespace WeldaTix.Internal
         /// </summary>
         public bool Contains( string hash )
         {
-            return (assetList as Dictionary<string, ManifestAsset>).ContainsKey( hash );
+            return (assetList as Dictionary<string, ManifestAsset>)?.ContainsKey( hash ) == true;
         }
 
         public List<ManifestAsset> GetAssetList()

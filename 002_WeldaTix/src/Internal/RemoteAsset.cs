@@ -20,6 +20,8 @@ namespace WeldaTix.Internal
         /// Was the asset force downloaded?
         bool isForced;
         bool isLocal;
+        /// Has the write to the cache been started?
+        bool writeStarted;
 
         public bool IsLocalFile()
         {
@@ -105,6 +107,10 @@ namespace WeldaTix.Internal
                 return false;
 
             case AssetState.WritingFile:
+                // The write is started once; later polls wait for its callback.
+                if ( writeStarted )
+                    return true;
+                writeStarted = true;
                 // The cache file is named by content hash, so identical content shares one file
                 // and Create overwrites an earlier copy. The files folder comes from
                 // AssetManager.Init.

@@ -250,9 +250,9 @@ namespace WeldaTix.Analytics.Internal
 
                 stream.Read (data, 0, (int)stream.Length);
 
-                // A file that parses to something other than an object leaves jsonConfig null, and
-                // later lookups throw.
-                jsonConfig = (Json.Deserialize (Encoding.ASCII.GetString (data, 0, (int)stream.Length))) as Dictionary<string,object>;
+                // A file that parses to something other than an object, such as an empty one,
+                // starts an empty history.
+                jsonConfig = (Json.Deserialize (Encoding.ASCII.GetString (data, 0, (int)stream.Length))) as Dictionary<string,object> ?? new Dictionary<string, object> ();
             }
             catch (FileNotFoundException fnfe)
             {
@@ -445,8 +445,7 @@ namespace WeldaTix.Analytics.Internal
         {
             get
             {
-                // Reports the region's display name, not a language code.
-                return System.Globalization.RegionInfo.CurrentRegion.DisplayName;
+                return System.Globalization.CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
             }
         }
 
