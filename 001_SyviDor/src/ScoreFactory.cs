@@ -1,14 +1,40 @@
+using System.Collections.Generic;
+using System.Linq;
+
 /// <summary>
-/// Holds the result of scoring one move: points added, combo multiplier, and extra moves granted.
+/// Maps tiles turned in one move to a score, a combo multiplier and any extra moves.
 /// </summary>
-public class ScoreDetail {
-    public int Score { get; set; }
-    public int Multiplier { get; set; }
-    public int ExtraMoves { get; set; }
-}
+public class ScoreFactory
+{
+    private static Dictionary<ScoreComparision, MultiplierPair> _MultiplierTable 
+        = new Dictionary<ScoreComparision, MultiplierPair> 
+    {
+            {x => x >= 20, new MultiplierPair() { multipler = 2, extraMoves = 0} },
+            {x => x >= 25, new MultiplierPair() { multipler = 4, extraMoves = 0} },
+            {x => x >= 30, new MultiplierPair() { multipler = 8, extraMoves = 2} }
+    };
 
-public class MultiplierPair {
-    public int multipler { get; set; }
+    public static ScoreDetail For(int TilesTurned)
+    {
+        int multiplier = 1;
+        int extraMoves = 0;
 
-    public int extraMoves { get; set; }
+        // Scans the table from the last entry back so the highest threshold met wins; this relies
+        // on entries staying in ascending order. Below 20 tiles the defaults of x1 and no extra
+        // moves stand.
+        foreach (KeyValuePair<ScoreComparision,MultiplierPair> comparision in _MultiplierTable.Reverse<KeyValuePair<ScoreComparision, MultiplierPair>>())
+        {
+            if (comparision.Key(TilesTurned))
+            {
+                multiplier = comparision.Value.multipler;
+                extraMoves = comparision.Value.extraMoves;
+                break;
+            }
+        }
+
+
+        // A bonus of 5 is added for every full 5 tiles before multiplying. For example 26 tiles
+        // gives (260 + 25) * 4 = 1140.
+        return new ScoreDetail { Score = (TilesTurned * 10 + 5 * (TilesTurned / 5)) * multiplier , Multiplier = multiplier, ExtraMoves = extraMoves};
+    }
 }
