@@ -50,9 +50,8 @@ internal class AchievementService : IHostedService
         totalTilesTurned.RegisterCondition("ACHIEVEMENT_ID_TILES_100000", (int value) => value >= 100000);
         totalTilesTurned.RegisterCondition("ACHIEVEMENT_ID_TILES_1000000", (int value) => value >= 1000000);
 
-        // Despite its name, this toggle tracks whether the tutorial has been completed.
-        AchievementToggle totalPlayTime = new AchievementToggle("HexMerge_tutorialComplete");
-        totalPlayTime.RegisterCondition("ACHIEVEMENT_ID_TUTORIAL", (int value) => value == 1);
+        AchievementToggle tutorialComplete = new AchievementToggle("HexMerge_tutorialComplete");
+        tutorialComplete.RegisterCondition("ACHIEVEMENT_ID_TUTORIAL", (int value) => value == 1);
 
 
         AchievementToggle comboHex = new AchievementToggle("HexMerge_HexCombo");
@@ -62,7 +61,7 @@ internal class AchievementService : IHostedService
         _achievementLookup.Add("HexMerge_personalBest", personalBest);
         _achievementLookup.Add("HexMerge_HexCombo", comboHex);
         _achievementLookup.Add("HexMerge_totalTilesTurned", totalTilesTurned);
-        _achievementLookup.Add("HexMerge_tutorialComplete", totalPlayTime);
+        _achievementLookup.Add("HexMerge_tutorialComplete", tutorialComplete);
 
         // Loads unlock state from saved values so nothing already earned is posted again.
         foreach(IAchievement achievement in _achievementLookup.Values)
@@ -88,8 +87,8 @@ internal class AchievementService : IHostedService
     /// <summary>
     /// An unknown name is logged by GetAchievement and otherwise ignored.
     /// </summary>
-    public void Increment(string achivement, int increment = 1) {
-        IAchievement foundAchievement = GetAchievement(achivement);
+    public void Increment(string achievement, int increment = 1) {
+        IAchievement foundAchievement = GetAchievement(achievement);
 
         if (foundAchievement != null) {
             foundAchievement.Increment(increment);
@@ -99,16 +98,16 @@ internal class AchievementService : IHostedService
     /// <summary>
     /// Only toggle achievements can be completed. Other kinds are ignored.
     /// </summary>
-    public void Complete(string achivement) {
-        IAchievement foundAchievement = GetAchievement(achivement);
+    public void Complete(string achievement) {
+        IAchievement foundAchievement = GetAchievement(achievement);
 
         if (foundAchievement is IAchievementToggle toggle) {
             toggle.Complete();
         }
     }
 
-    public void SetValue(string achivement, int value) {
-        IAchievement foundAchievement = GetAchievement(achivement);
+    public void SetValue(string achievement, int value) {
+        IAchievement foundAchievement = GetAchievement(achievement);
 
         if (foundAchievement != null) {
             foundAchievement.SetValue(value);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -33,11 +34,11 @@ public class ContentEmoji : IContent
 		Sprite[] tiles = Resources.LoadAll<Sprite>(path + "/AssetSheet-Emoji");
 		// SingleOrDefault gives null when no slice has this name, and throws if two slices share
 		// it. The tile index follows the suffix, 0 to 4.
-		_tiles.Add(System.Linq.Enumerable.SingleOrDefault<Sprite>(tiles,		x => x.name == "AssetSheet-Emoji_0"));
-		_tiles.Add(System.Linq.Enumerable.SingleOrDefault<Sprite>(tiles,		x => x.name == "AssetSheet-Emoji_1"));
-		_tiles.Add(System.Linq.Enumerable.SingleOrDefault<Sprite>(tiles,		x => x.name == "AssetSheet-Emoji_2"));
-		_tiles.Add(System.Linq.Enumerable.SingleOrDefault<Sprite>(tiles, 	x => x.name == "AssetSheet-Emoji_3"));
-		_tiles.Add(System.Linq.Enumerable.SingleOrDefault<Sprite>(tiles, 	x => x.name == "AssetSheet-Emoji_4"));
+		_tiles.Add(tiles.SingleOrDefault(x => x.name == "AssetSheet-Emoji_0"));
+		_tiles.Add(tiles.SingleOrDefault(x => x.name == "AssetSheet-Emoji_1"));
+		_tiles.Add(tiles.SingleOrDefault(x => x.name == "AssetSheet-Emoji_2"));
+		_tiles.Add(tiles.SingleOrDefault(x => x.name == "AssetSheet-Emoji_3"));
+		_tiles.Add(tiles.SingleOrDefault(x => x.name == "AssetSheet-Emoji_4"));
 
 		// Resources.Load returns null for a missing path. Names must match the asset files
 		// exactly, including case.

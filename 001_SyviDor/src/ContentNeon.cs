@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -32,11 +33,11 @@ public class ContentNeon : IContent
 		Sprite[] tiles = Resources.LoadAll<Sprite>(path + "/NeonAssetSheet-Neon");
 		// This returns null if the slice name is absent. It throws if the name is duplicated in
 		// the sheet.
-		_tiles.Add(System.Linq.Enumerable.SingleOrDefault<Sprite>(tiles, x => x.name == "NeonAssetSheet-Neon_0"));
-		_tiles.Add(System.Linq.Enumerable.SingleOrDefault<Sprite>(tiles, x => x.name == "NeonAssetSheet-Neon_1"));
-		_tiles.Add(System.Linq.Enumerable.SingleOrDefault<Sprite>(tiles, x => x.name == "NeonAssetSheet-Neon_2"));
-		_tiles.Add(System.Linq.Enumerable.SingleOrDefault<Sprite>(tiles, x => x.name == "NeonAssetSheet-Neon_3"));
-		_tiles.Add(System.Linq.Enumerable.SingleOrDefault<Sprite>(tiles, x => x.name == "NeonAssetSheet-Neon_4"));
+		_tiles.Add(tiles.SingleOrDefault(x => x.name == "NeonAssetSheet-Neon_0"));
+		_tiles.Add(tiles.SingleOrDefault(x => x.name == "NeonAssetSheet-Neon_1"));
+		_tiles.Add(tiles.SingleOrDefault(x => x.name == "NeonAssetSheet-Neon_2"));
+		_tiles.Add(tiles.SingleOrDefault(x => x.name == "NeonAssetSheet-Neon_3"));
+		_tiles.Add(tiles.SingleOrDefault(x => x.name == "NeonAssetSheet-Neon_4"));
 
 		// Button order is fixed by these calls. Consumers index into it, so reordering changes
 		// which button shows.

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -32,11 +33,11 @@ public class ContentPlatform : IContent
 		Sprite[] tiles = Resources.LoadAll<Sprite>(path + "/AssetPackTemplate-Platform");
 		// Missing slices become null entries rather than being skipped. This keeps indices
 		// aligned, and the load then fails.
-		_tiles.Add(System.Linq.Enumerable.SingleOrDefault<Sprite>(tiles, x => x.name == "AssetPackTemplate-Platform_0"));
-		_tiles.Add(System.Linq.Enumerable.SingleOrDefault<Sprite>(tiles, x => x.name == "AssetPackTemplate-Platform_1"));
-		_tiles.Add(System.Linq.Enumerable.SingleOrDefault<Sprite>(tiles, x => x.name == "AssetPackTemplate-Platform_2"));
-		_tiles.Add(System.Linq.Enumerable.SingleOrDefault<Sprite>(tiles, x => x.name == "AssetPackTemplate-Platform_3"));
-		_tiles.Add(System.Linq.Enumerable.SingleOrDefault<Sprite>(tiles, x => x.name == "AssetPackTemplate-Platform_4"));
+		_tiles.Add(tiles.SingleOrDefault(x => x.name == "AssetPackTemplate-Platform_0"));
+		_tiles.Add(tiles.SingleOrDefault(x => x.name == "AssetPackTemplate-Platform_1"));
+		_tiles.Add(tiles.SingleOrDefault(x => x.name == "AssetPackTemplate-Platform_2"));
+		_tiles.Add(tiles.SingleOrDefault(x => x.name == "AssetPackTemplate-Platform_3"));
+		_tiles.Add(tiles.SingleOrDefault(x => x.name == "AssetPackTemplate-Platform_4"));
 
 		// Button asset names differ in case between entries. The paths must match the files as
 		// written.

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -31,11 +32,11 @@ public class ContentShadow : IContent
 		// must match it.
 		Sprite[] tiles = Resources.LoadAll<Sprite>(path + "/AssetSheet_Shadow");
 		// A missing slice gives null. A duplicated slice name throws from SingleOrDefault.
-		_tiles.Add(System.Linq.Enumerable.SingleOrDefault<Sprite>(tiles,x => x.name == "AssetSheet_Shadow_0"));
-		_tiles.Add(System.Linq.Enumerable.SingleOrDefault<Sprite>(tiles,x => x.name == "AssetSheet_Shadow_1"));
-		_tiles.Add(System.Linq.Enumerable.SingleOrDefault<Sprite>(tiles,x => x.name == "AssetSheet_Shadow_2"));
-		_tiles.Add(System.Linq.Enumerable.SingleOrDefault<Sprite>(tiles,x => x.name == "AssetSheet_Shadow_3"));
-		_tiles.Add(System.Linq.Enumerable.SingleOrDefault<Sprite>(tiles,x => x.name == "AssetSheet_Shadow_4"));
+		_tiles.Add(tiles.SingleOrDefault(x => x.name == "AssetSheet_Shadow_0"));
+		_tiles.Add(tiles.SingleOrDefault(x => x.name == "AssetSheet_Shadow_1"));
+		_tiles.Add(tiles.SingleOrDefault(x => x.name == "AssetSheet_Shadow_2"));
+		_tiles.Add(tiles.SingleOrDefault(x => x.name == "AssetSheet_Shadow_3"));
+		_tiles.Add(tiles.SingleOrDefault(x => x.name == "AssetSheet_Shadow_4"));
 
 		// Order here fixes each button's index for consumers.
 		_buttons.Add(Resources.Load<Sprite>(path + "/Red_button"));

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -32,11 +33,11 @@ public class ContentWavey : IContent
 		Sprite[] tiles = Resources.LoadAll<Sprite>(path + "/AssetSheet-Wavey");
 		// Null is added when the slice name is absent. This keeps the five index positions, and
 		// the load then fails.
-		_tiles.Add(System.Linq.Enumerable.SingleOrDefault<Sprite>(tiles, x => x.name == "AssetSheet-Wavey-old_0"));
-		_tiles.Add(System.Linq.Enumerable.SingleOrDefault<Sprite>(tiles, x => x.name == "AssetSheet-Wavey-old_1"));
-		_tiles.Add(System.Linq.Enumerable.SingleOrDefault<Sprite>(tiles, x => x.name == "AssetSheet-Wavey-old_2"));
-		_tiles.Add(System.Linq.Enumerable.SingleOrDefault<Sprite>(tiles, x => x.name == "AssetSheet-Wavey-old_3"));
-		_tiles.Add(System.Linq.Enumerable.SingleOrDefault<Sprite>(tiles, x => x.name == "AssetSheet-Wavey-old_4"));
+		_tiles.Add(tiles.SingleOrDefault(x => x.name == "AssetSheet-Wavey-old_0"));
+		_tiles.Add(tiles.SingleOrDefault(x => x.name == "AssetSheet-Wavey-old_1"));
+		_tiles.Add(tiles.SingleOrDefault(x => x.name == "AssetSheet-Wavey-old_2"));
+		_tiles.Add(tiles.SingleOrDefault(x => x.name == "AssetSheet-Wavey-old_3"));
+		_tiles.Add(tiles.SingleOrDefault(x => x.name == "AssetSheet-Wavey-old_4"));
 
 		// Button sprites load individually. A wrong path yields null.
 		_buttons.Add(Resources.Load<Sprite>(path + "/Red_Button"));

@@ -42,7 +42,7 @@ public class LevelMenu : MonoBehaviour {
 	
     public void SendToScene()
     {
-        SceneManager.LoadScene((int)_SceneLookup[CurrentIndex]); 
+        SceneManager.LoadScene(_SceneLookup[CurrentIndex]); 
     }
 
     public void IncrementMenuItem()

@@ -8,7 +8,7 @@ public class ScoreDetail {
 }
 
 public class MultiplierPair {
-    public int multipler { get; set; }
+    public int multiplier { get; set; }
 
     public int extraMoves { get; set; }
 }

@@ -9,9 +9,9 @@ public class ScoreFactory
     private static Dictionary<ScoreComparision, MultiplierPair> _MultiplierTable 
         = new Dictionary<ScoreComparision, MultiplierPair> 
     {
-            {x => x >= 20, new MultiplierPair() { multipler = 2, extraMoves = 0} },
-            {x => x >= 25, new MultiplierPair() { multipler = 4, extraMoves = 0} },
-            {x => x >= 30, new MultiplierPair() { multipler = 8, extraMoves = 2} }
+            {x => x >= 20, new MultiplierPair() { multiplier = 2, extraMoves = 0} },
+            {x => x >= 25, new MultiplierPair() { multiplier = 4, extraMoves = 0} },
+            {x => x >= 30, new MultiplierPair() { multiplier = 8, extraMoves = 2} }
     };
 
     public static ScoreDetail For(int TilesTurned)
@@ -22,12 +22,12 @@ public class ScoreFactory
         // Scans the table from the last entry back so the highest threshold met wins; this relies
         // on entries staying in ascending order. Below 20 tiles the defaults of x1 and no extra
         // moves stand.
-        foreach (KeyValuePair<ScoreComparision,MultiplierPair> comparision in _MultiplierTable.Reverse<KeyValuePair<ScoreComparision, MultiplierPair>>())
+        foreach (KeyValuePair<ScoreComparision,MultiplierPair> entry in _MultiplierTable.Reverse())
         {
-            if (comparision.Key(TilesTurned))
+            if (entry.Key(TilesTurned))
             {
-                multiplier = comparision.Value.multipler;
-                extraMoves = comparision.Value.extraMoves;
+                multiplier = entry.Value.multiplier;
+                extraMoves = entry.Value.extraMoves;
                 break;
             }
         }

@@ -23,7 +23,7 @@ internal class Skin : MonoBehaviour
         if (State == SkinState.UnLocked)
         {
             Lock.SetActive(false);
-            buttonText.text = "Tap To Select"; ;
+            buttonText.text = "Tap To Select";
             _BuyButton.onClick.RemoveAllListeners();
             _BuyButton.onClick.AddListener(() =>
             {

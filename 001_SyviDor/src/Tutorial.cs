@@ -63,11 +63,11 @@ public class Tutorial : MonoBehaviour
         GameObject UI = GameObject.Find("UI");
         gridManager = UI.GetComponent<grid.GridManager>();
 
-        tutorialScript = ParseLevelFile(tutorialPath);
+        tutorialScript = ParseScriptFile(tutorialPath);
         // Text starts fully transparent and is faded in by UpdateTutorialText.
         tutorialText.CrossFadeAlpha(0, 0, true);
 
-        blue.interactable = false; ;
+        blue.interactable = false;
         green.interactable = false;
         purple.interactable = false;
         pink.interactable = false;
@@ -75,8 +75,7 @@ public class Tutorial : MonoBehaviour
 
         // LevelManager calls this back on every level change; HandleLevelTransition branches on
         // tutorialNumber.
-        Action levelCallback = new Action(HandleLevelTransition);
-        levelManager.SetTutorialCallback(levelCallback);
+        levelManager.SetTutorialCallback(HandleLevelTransition);
 
         _tutorialEndEvent += () =>
         {
@@ -113,13 +112,12 @@ public class Tutorial : MonoBehaviour
     /// Loads a Resources text asset; each line is one tutorial step, and '|' inside a line becomes
     /// a line break. A missing asset leaves scriptFile null.
     /// </summary>
-    public string[] ParseLevelFile(string path)
+    public string[] ParseScriptFile(string path)
     {
         Debug.Log(path);
         TextAsset scriptFile = (TextAsset)Resources.Load(path);
         string file = scriptFile.text;
-        string[] script;
-        script = file.Split('\n');
+        string[] script = file.Split('\n');
 
         for (int i = 0; i < script.Length; i++)
         {
@@ -203,7 +201,7 @@ public class Tutorial : MonoBehaviour
     /// <summary>
     /// All buttons lock for three seconds while this level sets up.
     /// </summary>
-    IEnumerator Level5_Buttons()
+    IEnumerator Level4_Buttons()
     {
         blue.interactable = false;
         green.interactable = false;
@@ -220,7 +218,7 @@ public class Tutorial : MonoBehaviour
         orange.interactable = true;
     }
 
-    IEnumerator Level5_Tiles()
+    IEnumerator Level4_Tiles()
     {
         // Waits for the text fade to play out before tiles are hidden.
         yield return new WaitForSeconds(fadeInTime * 2.5f);
@@ -238,7 +236,7 @@ public class Tutorial : MonoBehaviour
     }
     #endregion
     /// <summary>
-    /// Case numbers are tutorialNumber values; case 3 runs the "Level5" routines and case 4 reuses
+    /// Case numbers are tutorialNumber values; case 3 runs the "Level4" routines and case 4 reuses
     /// Level3_onLoad.
     /// </summary>
     void HandleLevelTransition()
@@ -258,8 +256,8 @@ public class Tutorial : MonoBehaviour
                 break;
             case 3:
                 WeldaTix.Api.SendAnalyticsEvent("HexMerge_Tutorial_Three_Complete");
-                StartCoroutine(Level5_Buttons());
-                StartCoroutine(Level5_Tiles());
+                StartCoroutine(Level4_Buttons());
+                StartCoroutine(Level4_Tiles());
                 break;
             
             case 4:

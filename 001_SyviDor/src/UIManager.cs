@@ -95,7 +95,7 @@ public class UIManager : MonoBehaviour
             Api.SendAnalyticsEvent("HexMerge_Infinite_Quit");
         }
         // Build index 0 is loaded as the main menu.
-        SceneManager.LoadScene(0);
+        SceneManager.LoadScene((int)Scenes.MainMenu);
     }
 
     /// <summary>
@@ -183,10 +183,10 @@ public class UIManager : MonoBehaviour
 
     public void SetLevelText()
     {
-        GameObject levelManager = GameObject.Find("Managers");
-        this.levelManager = levelManager.GetComponent<LevelManager>();
+        GameObject managers = GameObject.Find("Managers");
+        levelManager = managers.GetComponent<LevelManager>();
         // currentLevel is zero-based; level 0 is shown as "Level 1".
-        levelText.text = "Level " + (this.levelManager.currentLevel + 1);
+        levelText.text = "Level " + (levelManager.currentLevel + 1);
     }
 
     public void SetMovesText(int moves)
@@ -243,7 +243,7 @@ public class UIManager : MonoBehaviour
         orange.GetComponent<AudioSource>().volume = soundController.GetSfxVolume();
     }
 
-    public void SetRedActive()
+    public void SetPinkActive()
     {
         pink.interactable = true;
     }
@@ -265,10 +265,10 @@ public class UIManager : MonoBehaviour
     {
         // Bars are found by the "Bar" tag, so inactive bars are skipped; SetYellowBar expects a
         // button's first child to be its bar.
-        GameObject[] buttons = GameObject.FindGameObjectsWithTag("Bar");
-        foreach (GameObject button in buttons)
+        GameObject[] bars = GameObject.FindGameObjectsWithTag("Bar");
+        foreach (GameObject bar in bars)
         {
-            button.SetActive(false);
+            bar.SetActive(false);
         }
     }
 

@@ -88,7 +88,7 @@ namespace grid {
 
         public Text roundCompleteText;
         public Image RoundChangeBackground;
-        private PlayerService _playerSerivce;
+        private PlayerService _playerService;
 
         /// <summary>
         /// Init some vars
@@ -97,7 +97,7 @@ namespace grid {
             _googlePlayService = ServiceManager.GetService<GooglePlayService>();
             _achievementService = ServiceManager.GetService<AchievementService>();
             _highscoreService = ServiceManager.GetService<HighscoreService>();
-            _playerSerivce = ServiceManager.GetService<PlayerService>();
+            _playerService = ServiceManager.GetService<PlayerService>();
 
             // Every win, in any mode, adds one to the TotalLevel achievement counter.
             _GameWinEvent += ( value ) => {
@@ -166,9 +166,9 @@ namespace grid {
             // the camera to it.
             initialPosition = camera.transform.localPosition;
 
-            particleSound.volume = _playerSerivce.SfxLevel;
-            WinTune.volume = _playerSerivce.SfxLevel;
-            LoseTune.volume = _playerSerivce.SfxLevel;
+            particleSound.volume = _playerService.SfxLevel;
+            WinTune.volume = _playerService.SfxLevel;
+            LoseTune.volume = _playerService.SfxLevel;
 
             if( gMode != GameMode.infinite ) {
                 levelManager = managerObject.GetComponent<LevelManager>();
@@ -362,7 +362,7 @@ namespace grid {
 
         public void ResetLevel() {
             Api.SendAnalyticsEvent( "HexMerge_Infinite_Restart" );
-            SceneManager.LoadScene( 2 );
+            SceneManager.LoadScene( ( int )Scenes.InfiniteMode );
         }
 
         public void Continue() {
@@ -408,7 +408,7 @@ namespace grid {
                 // Colours 4 and 5 each unlock an extra button in the UI before the grid is
                 // recoloured with them.
                 if( infiniteColorNumber == 4 ) {
-                    uiManager.SetRedActive();
+                    uiManager.SetPinkActive();
                 }
                 if(infiniteColorNumber == 5)
                 {
@@ -480,7 +480,7 @@ namespace grid {
         public void AnalyticsEndSess() {
             stopWatch.Stop();
             Dictionary<string, object> data = new Dictionary<string, object>() {
-                { "Time", ( object )stopWatch.ElapsedMilliseconds } };
+                { "Time", stopWatch.ElapsedMilliseconds } };
             Api.SendAnalyticsEvent( "HexMerge_End_Session", data );
         }
 
@@ -488,10 +488,10 @@ namespace grid {
         /// Call this after the sfx level setting changes, so all three sources pick up the new
         /// volume.
         /// </summary>
-        public void ResetMusic() {
-            particleSound.volume = _playerSerivce.SfxLevel;
-            WinTune.volume = _playerSerivce.SfxLevel;
-            LoseTune.volume = _playerSerivce.SfxLevel;
+        public void ResetSfxVolumes() {
+            particleSound.volume = _playerService.SfxLevel;
+            WinTune.volume = _playerService.SfxLevel;
+            LoseTune.volume = _playerService.SfxLevel;
         }
     }
 }

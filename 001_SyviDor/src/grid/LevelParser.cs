@@ -19,23 +19,23 @@ namespace grid {
             TextAsset levelTextFile = ( TextAsset )Resources.Load( path );
             string levelFileText = levelTextFile.text;
             //split the file via new line and then full stop
-            char[] charSepArr = { '.', '\n' };
-            string[] separator = levelFileText.Split( charSepArr );
+            char[] separators = { '.', '\n' };
+            string[] fields = levelFileText.Split( separators );
 
             //first split element maps to max width.
             maxWidth = 0;
             // Each field that fails to parse is left at 0.
-            int.TryParse( separator[ 0 ], out maxWidth );
+            int.TryParse( fields[ 0 ], out maxWidth );
             //second split element maps to max height
             maxHeight = 0;
-            int.TryParse( separator[ 1 ], out maxHeight );
+            int.TryParse( fields[ 1 ], out maxHeight );
             //third split element maps to movesRemaining
             movesRemaining = 0;
-            int.TryParse( separator[ 2 ], out movesRemaining );
+            int.TryParse( fields[ 2 ], out movesRemaining );
             //fourth split element maps to optimalMoves
             optimalMoves = 0;
-            int.TryParse( separator[ 3 ], out optimalMoves );
-            return separator;
+            int.TryParse( fields[ 3 ], out optimalMoves );
+            return fields;
         }
     }
 }

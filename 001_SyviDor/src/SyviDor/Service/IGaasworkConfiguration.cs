@@ -5,7 +5,7 @@ namespace SyviDor.Service
     /// </summary>
     public interface IGaasworkConfiguration
     {
-        void Initalise();
+        void Initialise();
     }
 
     public enum SyvidorApiLevel

@@ -9,7 +9,7 @@ namespace SyviDor.Service
 
     	}
 
-        public void Initalise()
+        public void Initialise()
         {
             WeldaTix.Api.Configuration Configuration = new WeldaTix.Api.Configuration();
             Configuration.loggingLevel = WeldaTix.Api.LoggingLevel.LOGGING_VERBOSE;
@@ -19,10 +19,9 @@ namespace SyviDor.Service
             // The callback runs only after sync finishes. The flag read and the event wait for it.
             WeldaTix.Api.SyncGameData((status) =>
             {
-                bool propValue = false;
                 // The cast throws if the flag is absent or not a bool. The exception would stop
                 // the event below from being sent.
-                propValue = (bool)WeldaTix.Api.GetEntity("test").GetFlag("testProp");
+                bool propValue = (bool)WeldaTix.Api.GetEntity("test").GetFlag("testProp");
                 Debug.Log(propValue);
                 
                 WeldaTix.Api.SendAnalyticsEvent("Init complete");

@@ -57,7 +57,7 @@ namespace SyviDor.Service
             // The factory never returns null. Unknown levels get the debug configuration.
             IGaasworkConfiguration syviDor = SyviDorConfigurationFactory.GetConfiguration(apiLevel);
             // The SDK must be initialised before any event is sent.
-            syviDor.Initalise();
+            syviDor.Initialise();
             // With the debug level, this is sent before the sync callback's own event.
             WeldaTix.Api.SendAnalyticsEvent(SyviDorEvents.HEXMERGE_LOAD_GAME);
         }

@@ -9,7 +9,7 @@ namespace SyviDor.Service
 
     	}
     	
-        public void Initalise()
+        public void Initialise()
         {
             WeldaTix.Api.Configuration Configuration = new WeldaTix.Api.Configuration(); 
             // Logging is turned fully off for this level.

@@ -9,7 +9,7 @@ namespace SyviDor.Service
 
     	}
 
-        public void Initalise()
+        public void Initialise()
         {
             WeldaTix.Api.Configuration Configuration = new WeldaTix.Api.Configuration();
             // Staging uses low logging, between debug's high and live's off.

@@ -22,7 +22,7 @@ namespace Assets.Scripts.Services
         public void Initialise(GameObject gameObject)
         {
             _timedCallbacks = new List<TimedEventDetail>();
-            _TimedEventTick = 1.0f;
+            _TimedEventTick = _TickSpeed;
             _idCount = 0;
         }
     
@@ -60,10 +60,10 @@ namespace Assets.Scripts.Services
             return _idCount;
         }
 
-        public void UnRegisterTimedEvent(int index)
+        public void UnRegisterTimedEvent(int id)
         {
              // Single throws if no callback has this id.
-             _timedCallbacks.Remove(_timedCallbacks.Single(x => x.Id == index));
+             _timedCallbacks.Remove(_timedCallbacks.Single(x => x.Id == id));
         }
     }
 }
