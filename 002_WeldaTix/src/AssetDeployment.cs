@@ -9,8 +9,8 @@ using WeldaTix.Internal;
 namespace WeldaTix
 {
     /// <summary>
-    /// Interface for loading an asynchronous asset either via a boundle located on a device
-    /// or via a boundle downloaded from the internet
+    /// Interface for loading an asynchronous asset either via a bundle located on a device
+    /// or via a bundle downloaded from the internet
     /// </summary>
     internal class AssetObject : IEnumerator
     {
@@ -31,7 +31,7 @@ namespace WeldaTix
         {
             // True once the underlying file reports no further steps. Each check advances the
             // file, so calling it before the load has finished also drives the load.
-            return file.MoveNext() ? false : true;
+            return !file.MoveNext();
         }
 
         /// <summary>
@@ -43,7 +43,7 @@ namespace WeldaTix
             {
                 // Returns null while the file is still loading or when no bytes were read, so
                 // callers should yield on this object before reading.
-                if((CheckLoaded() == true) && (this.file.bytes != null))
+                if (CheckLoaded() && file.bytes != null)
                 {
                     return System.Text.Encoding.UTF8.GetString(file.bytes);
                 }
@@ -60,7 +60,7 @@ namespace WeldaTix
             get
             {
                 // The bundle is built from the bytes on the first access and kept for Unload.
-                if ((CheckLoaded() == true) && (this.file.bytes != null))
+                if (CheckLoaded() && file.bytes != null)
                 {
                     return bundle ?? (bundle = AssetBundle.LoadFromMemory(this.file.bytes));
                 }
@@ -477,15 +477,15 @@ namespace WeldaTix
         private void UpdateCachedManifest(string apiKey, string deployment)
         {
             //If there's no updated manifest in our cache, don't process. 
-            var tempManifestBytes = AssetManager.OpenCachedFile(ManifestUpdateFilename(apiKey, deployment));
-            if (tempManifestBytes != null)
+            var tempManifestFile = AssetManager.OpenCachedFile(ManifestUpdateFilename(apiKey, deployment));
+            if (tempManifestFile != null)
             {
                 // Busy-waits on the main thread until the cached read completes, so initialisation
                 // blocks until then.
-                while (!tempManifestBytes.IsDone()) { }
-                if (tempManifestBytes.bytes != null)
+                while (!tempManifestFile.IsDone()) { }
+                if (tempManifestFile.bytes != null)
                 {
-                    byte[] bytes = tempManifestBytes.bytes;
+                    byte[] bytes = tempManifestFile.bytes;
                     // The temporary manifest is promoted only if it parses. A damaged temporary
                     // file is left where it is.
                     Manifest tempManifest = ManifestParser.Parse(Encoding.UTF8.GetString(bytes));
@@ -618,7 +618,7 @@ namespace WeldaTix
         public bool IsDownloadingUpdate()
         {
             // Non-null only while a downloaded update has been prepared but not yet switched to.
-            return (!(fullDeploymentUpdate == null));
+            return fullDeploymentUpdate != null;
         }
 
         /// <summary>
@@ -654,7 +654,7 @@ namespace WeldaTix
         {
             // All three must hold: an update was detected, downloading is permitted, and its data
             // has been prepared.
-            return (updateAvailable && startUpdate && (!(fullDeploymentUpdate == null)));
+            return updateAvailable && startUpdate && fullDeploymentUpdate != null;
         }
 
         /// <summary>
@@ -747,12 +747,12 @@ namespace WeldaTix
                                 {
                                     Logging.LogWarningInternal("Error parsing deployment manifest:" + e.Message);
                                 }
-                                bool atLeastCached = remoteManifest != null && remoteManifest.version > coreProperties.manifest.version;
+                                bool isNewerThanCached = remoteManifest != null && remoteManifest.version > coreProperties.manifest.version;
                                 // An explicit sync request accepts even a same-or-older manifest,
                                 // so a requested sync proceeds to download any manifest that parses.
-                                if (remoteManifest != null && (_syncRequest != null || atLeastCached))
+                                if (remoteManifest != null && (_syncRequest != null || isNewerThanCached))
                                 {
-                                    if (atLeastCached)
+                                    if (isNewerThanCached)
                                     {
                                         Logging.LogVerbose("Updated game data is now available");
                                     }
@@ -881,7 +881,7 @@ namespace WeldaTix
 
                 if (selector == null)
                 {
-                    selector = DefaultConfigSelector.Func;
+                    selector = DefaultConfigSelector.SelectFirst;
                 }
 
                 if (coreProperties.configMap != null)
@@ -907,13 +907,13 @@ namespace WeldaTix
                         selected = selector(available_versions);
                         coreProperties.metagameVersion = null;
 
-                        foreach (Internal.MetagameVersion o in config_array)
+                        foreach (Internal.MetagameVersion candidate in config_array)
                         {
                             // Versions are matched by id alone; name and revision in the
                             // selector's result are ignored.
-                            if (selected != null && selected.id == o.id)
+                            if (selected != null && selected.id == candidate.id)
                             {
-                                coreProperties.metagameVersion = o;
+                                coreProperties.metagameVersion = candidate;
                                 break;
                             }
                         }

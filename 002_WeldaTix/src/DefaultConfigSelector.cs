@@ -7,14 +7,14 @@ namespace WeldaTix
     internal class DefaultConfigSelector
     {
         /// <summary> Default configuration function. Returns first element in the array, null if the array is empty.</summary>
-        public static MetagameVersion Func(MetagameVersion[] arr)
+        public static MetagameVersion SelectFirst(MetagameVersion[] versions)
         {
             // An empty array yields null; the caller handles that as having no version.
-            if (arr.Length == 0)
+            if (versions.Length == 0)
             {
                 return null;
             }
-            return arr[0];
+            return versions[0];
         }
     }
 }

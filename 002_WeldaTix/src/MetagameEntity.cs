@@ -35,8 +35,7 @@ namespace WeldaTix
         /// </summary>
         internal static MetagameEntity CreateEmptyEntity()
         {
-            MetagameEntity e = new MetagameEntity();
-            return e;
+            return new MetagameEntity();
         }
 
         /// <summary>
@@ -75,7 +74,7 @@ namespace WeldaTix
         /// Each key but the last must name a reference property, and the walk follows it into the
         /// referenced entity. Any lookup failure returns a default-constructed T rather than null.
         /// </summary>
-        internal T GetType<T>(params string[] path) where T : class, new()
+        internal T GetProperty<T>(params string[] path) where T : class, new()
         {
             if (path.Length > 0)
             {
@@ -84,13 +83,12 @@ namespace WeldaTix
                 {
                     if (path.Length > 1)
                     {
-                        MetagameReference mProp = properties[path[0]] as MetagameReference;
-                        if (mProp != null)
+                        MetagameReference reference = properties[path[0]] as MetagameReference;
+                        if (reference != null)
                         {
                             // The reference converts implicitly to the entity it points to.
-                            MetagameEntity me = mProp;
-                            var tempPath = RestOfPath(path);
-                            return me.GetType<T>(tempPath);
+                            MetagameEntity referencedEntity = reference;
+                            return referencedEntity.GetProperty<T>(RestOfPath(path));
                         }
                     }
                     else
@@ -105,10 +103,10 @@ namespace WeldaTix
                         MetagameReference refProp = properties[path[0]] as MetagameReference;
                         if (refProp != null)
                         {
-                            T type = (MetagameEntity)refProp as T;
-                            if (type != null)
+                            T entity = (MetagameEntity)refProp as T;
+                            if (entity != null)
                             {
-                                return type;
+                                return entity;
                             }
                         }
                         Logging.LogWarning("Invalid requested type for property: " + path[0] + " (Property type is " + properties[path[0]].GetPropertyType() + ")");
@@ -135,7 +133,7 @@ namespace WeldaTix
         /// <returns>MetagameNumber object at specified path in entity</returns>
         public MetagameNumber GetNumber(params string[] path)
         {
-            return GetType<MetagameNumber>(path);
+            return GetProperty<MetagameNumber>(path);
         }
 
         /// <summary>
@@ -143,7 +141,7 @@ namespace WeldaTix
         /// </summary>
         public MetagameString GetString(params string[] path)
         {
-            return GetType<MetagameString>(path);
+            return GetProperty<MetagameString>(path);
         }
 
         /// <summary>
@@ -151,7 +149,7 @@ namespace WeldaTix
         /// </summary>
         public MetagameList GetList(params string[] path)
         {
-            return GetType<MetagameList>(path);
+            return GetProperty<MetagameList>(path);
         }
 
         /// <summary>
@@ -159,7 +157,7 @@ namespace WeldaTix
         /// </summary>
         public MetagameFlag GetFlag(params string[] path)
         {
-            return GetType<MetagameFlag>(path);
+            return GetProperty<MetagameFlag>(path);
         }
 
         /// <summary>
@@ -167,7 +165,7 @@ namespace WeldaTix
         /// </summary>
         public MetagameEntity GetEntity(params string[] path)
         {
-            return GetType<MetagameEntity>(path);
+            return GetProperty<MetagameEntity>(path);
         }
     }
 }

@@ -9,11 +9,11 @@ namespace WeldaTix
         public readonly string name;
         public readonly string id;
         public readonly long revision;
-        internal MetagameVersion ( string mgn, string mgid, long mgr )
+        internal MetagameVersion ( string name, string id, long revision )
         {
-            name = mgn;
-            id = mgid;
-            revision = mgr;
+            this.name = name;
+            this.id = id;
+            this.revision = revision;
         }
     }
 }

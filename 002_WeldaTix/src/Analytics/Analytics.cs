@@ -58,9 +58,9 @@ namespace WeldaTix.Analytics
 
             foreach(string blockName in blocks)
             {
-                object obj = analyticsDataLookup.LookupRecord(blockName, additionalParameters);
+                object record = analyticsDataLookup.LookupRecord(blockName, additionalParameters);
 
-                if (obj == null)
+                if (record == null)
                     continue;
 
                 Dictionary<string, object> container = eventDictionary;
@@ -80,7 +80,7 @@ namespace WeldaTix.Analytics
                 }
 
                 // Add throws if two blocks end at the same key in the same container.
-                container.Add(parts[parts.Length-1], obj);
+                container.Add(parts[parts.Length-1], record);
             }
            
             analyticsBackend.AddJsonEvent(eventDictionary);

@@ -93,16 +93,16 @@ namespace WeldaTix.Analytics
             Flush(false, out sentFilePaths, out requests);
 
             // Only the first request is sent on each pass; files that held no records have none.
-            int sent = Array.FindIndex(requests, request => request != null);
-            if (sent >= 0)
+            int sendIndex = Array.FindIndex(requests, request => request != null);
+            if (sendIndex >= 0)
             {
-                yield return requests[sent].Send();
-                Logging.LogInternal(String.Format("Analytics server returned {0}", requests[sent].responseCode));
+                yield return requests[sendIndex].Send();
+                Logging.LogInternal(String.Format("Analytics server returned {0}", requests[sendIndex].responseCode));
 
                 // Only 204 counts as accepted. Any other code keeps the file for a later pass.
-                if (requests[sent].responseCode == 204)
+                if (requests[sendIndex].responseCode == 204)
                 {
-                    File.Delete(sentFilePaths[sent]);
+                    File.Delete(sentFilePaths[sendIndex]);
                 }
                 else
                 {
@@ -150,13 +150,13 @@ namespace WeldaTix.Analytics
                 if (filePath.Length == 0)
                     continue;
 
-                var fileStream = File.OpenRead(filePath);
+                var batchFile = File.OpenRead(filePath);
                 var records = new List<string>();
 
-                var decoder = new BinaryReader(fileStream);
+                var decoder = new BinaryReader(batchFile);
 
                 // Each record is a 4-byte marker followed by a length-prefixed string.
-                while ((fileStream.Length - fileStream.Position) > 0)
+                while ((batchFile.Length - batchFile.Position) > 0)
                 {
                     uint magic = decoder.ReadUInt32();
 
@@ -170,7 +170,7 @@ namespace WeldaTix.Analytics
                     }
                 }
 
-                fileStream.Close();
+                batchFile.Close();
 
                 Logging.LogInternal(String.Format("Analytics messages count: {0}",records.Count));
 
@@ -213,9 +213,6 @@ namespace WeldaTix.Analytics
                     Logging.LogInternal("Sending Analytics Event Data to v2_pushEventsNoStudio:" + data);
                     url = "https://analytics-backend.example:8081/v2_pushEventsNoStudio/";
                 }
-
-                Byte[] formData = form.data;
-
                 var req = UnityWebRequest.Post(url, form);
                 requests[i] = req;
 

@@ -138,17 +138,17 @@ namespace WeldaTix.Internal
         /// <summary>
         /// Looks up by dictionary key, which is the file name.
         /// </summary>
-        public bool Contains( string hash )
+        public bool Contains( string fileName )
         {
-            return (assetList as Dictionary<string, ManifestAsset>)?.ContainsKey( hash ) == true;
+            return assetList?.ContainsKey( fileName ) == true;
         }
 
         public List<ManifestAsset> GetAssetList()
         {
-            if ( assetList as Dictionary<string, ManifestAsset> != null )
+            if ( assetList != null )
             {
                 // Returns a copy, so callers can change the list without touching the manifest.
-                return new List<ManifestAsset>( (assetList as Dictionary<string, ManifestAsset>).Values );
+                return new List<ManifestAsset>( assetList.Values );
             }
             return new List<ManifestAsset> ();
         }

@@ -64,7 +64,7 @@ namespace WeldaTix.Internal
 		/// path[0] must exist. An unknown key yields a default-constructed T, so callers get a
 		/// non-null value. The warning reads path[1], so this branch expects at least two segments.
 		/// </summary>
-		private T GetType<T>(params string[] path) where T : class, new()
+		private T GetProperty<T>(params string[] path) where T : class, new()
 		{
 			if (entitiesMap.ContainsKey(path[0]))
 			{
@@ -72,7 +72,7 @@ namespace WeldaTix.Internal
 
 				string[] restOfPath = RestOfPath(path);
 
-				return entity.GetType<T>(restOfPath);
+				return entity.GetProperty<T>(restOfPath);
 			}
 			else
 			{
@@ -84,12 +84,12 @@ namespace WeldaTix.Internal
 
 		public MetagameNumber GetNumber(params string[] path)
 		{
-			return GetType<MetagameNumber>(path);
+			return GetProperty<MetagameNumber>(path);
 		}
 
 		public MetagameString GetString(params string[] path)
 		{
-			return GetType<MetagameString>(path);
+			return GetProperty<MetagameString>(path);
 		}
 
 		/// <summary>
@@ -102,12 +102,12 @@ namespace WeldaTix.Internal
 
 		public MetagameList GetArray(params string[] path)
 		{
-			return GetType<MetagameList>(path);
+			return GetProperty<MetagameList>(path);
 		}
 
 		public MetagameFlag GetFlag(params string[] path)
 		{
-			return GetType<MetagameFlag>(path);
+			return GetProperty<MetagameFlag>(path);
 		}
 
 		/// <summary>
@@ -117,8 +117,7 @@ namespace WeldaTix.Internal
 		{
 			if (entitiesMap.ContainsKey(path[0]))
 			{
-				MetagameEntity entity = entitiesMap[path[0]];
-				return entity;
+				return entitiesMap[path[0]];
 			}
 			else
 			{

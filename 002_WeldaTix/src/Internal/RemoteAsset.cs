@@ -53,7 +53,7 @@ namespace WeldaTix.Internal
             {
                 file = AssetManager.OpenCachedFile( fileHash );
                 // A forced download ignores any cached copy, which is replaced after verification.
-                if ( file == null | bForceDownload )
+                if ( file == null || bForceDownload )
                 {
                     requiresDiskWrite = true;
                     file = AssetManager.OpenRemoteFile( fileURL );

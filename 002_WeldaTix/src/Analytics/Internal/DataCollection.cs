@@ -116,24 +116,24 @@ namespace WeldaTix.Analytics.Internal
             // Adds one to the total each time the stored timestamp differs from the current
             // second, so play time grows by about one per wall-clock second regardless of frame
             // rate.
-            SetOnceForSecondryValue(Key_TotalSeconds,CurrentTimestamp,GetOrDefault<long>(Key_TotalSeconds,0)+1);
+            SetOnceForSecondaryValue(Key_TotalSeconds,CurrentTimestamp,GetOrDefault<long>(Key_TotalSeconds,0)+1);
 
         }
 
         /// <summary>
-        /// Order matters: the stored current timestamp is read before line 134 overwrites it, so
-        /// the gap since the previous run can be measured.
+        /// Order matters: the stored current timestamp is read before the last SetOrCreate overwrites
+        /// it, so the gap since the previous run can be measured.
         /// </summary>
         public void StartupValueCollection()
         {
 
 
             SetOnce<long>(Key_FirstPlayEverTimestamp,CurrentTimestamp);
-            SetOnceForSecondryValue(Key_FirstPlayThisApplicationVersionTime,GameVersion,CurrentTimestamp);
-            SetOnceForSecondryValue(Key_FirstPlayThisMetagameVersionTime,MetagameVersion,CurrentTimestamp);
+            SetOnceForSecondaryValue(Key_FirstPlayThisApplicationVersionTime,GameVersion,CurrentTimestamp);
+            SetOnceForSecondaryValue(Key_FirstPlayThisMetagameVersionTime,MetagameVersion,CurrentTimestamp);
             // Records the previous metagame version only when the version changes; the value
             // written is the version stored before this call.
-            SetOnceForSecondryValue(Key_PreviousMetagameVersion,MetagameVersion,GetSecondryValueFor<long>(Key_PreviousMetagameVersion,0));
+            SetOnceForSecondaryValue(Key_PreviousMetagameVersion,MetagameVersion,GetSecondaryValueFor<long>(Key_PreviousMetagameVersion,0));
             // Starts at 0 so a first install is session 0; on a first install the gap is 0 and no
             // increment happens.
             SetOnce<long>(Key_SessionKey,0); 
@@ -148,14 +148,14 @@ namespace WeldaTix.Analytics.Internal
                 // A gap over 300 seconds starts a new session; for example a stored timestamp 400
                 // seconds old bumps session 3 to 4, while 200 seconds continues session 3.
                 SetOrCreate(Key_SessionKey,GetOrDefault<long>(Key_SessionKey,-1)+1);
-                // Keeps the start of the previous session before line 126 may overwrite it.
+                // Keeps the start of the previous session before it may be overwritten below.
                 SetOrCreate(Key_LastSessionStartTime, GetOrDefault<long>(Key_SessionStartTime,0));
             }
 
             SetOnce<long>(Key_SessionStartTime,CurrentTimestamp);
             // Overwrites the start time only when the session count differs from the one stored,
             // so a resumed session keeps its original start.
-            SetOnceForSecondryValue(Key_SessionStartTime,SessionCount,CurrentTimestamp);
+            SetOnceForSecondaryValue(Key_SessionStartTime,SessionCount,CurrentTimestamp);
 
             //if it's been more than 7 days, we should count that as a resurrection.
             if (secondsSinceLastUpdate > (24*3600*7))
@@ -168,7 +168,7 @@ namespace WeldaTix.Analytics.Internal
             SetOrCreate<long>(Key_CurrentTimestamp,CurrentTimestamp);
 
             // Resets the event count to zero whenever a new session number is seen.
-            SetOnceForSecondryValue(Key_TotalNumberOfEvents,SessionCount,0L);
+            SetOnceForSecondaryValue(Key_TotalNumberOfEvents,SessionCount,0L);
 
             SetOnce(Key_TotalSeconds,0L);
         }
@@ -284,12 +284,12 @@ namespace WeldaTix.Analytics.Internal
                 jsonConfig.Add (keyName, value);
             }
         }
-        public T GetSecondryValueFor<T>(string keyName, T defaultValue)
+        public T GetSecondaryValueFor<T>(string keyName, T defaultValue)
         {
             return GetOrDefault<T> (keyName + "_value", defaultValue);
         }
 
-        public void SetOnceForSecondryValue<T,V>(string keyName, V metaData, T valueToSet)
+        public void SetOnceForSecondaryValue<T,V>(string keyName, V metaData, T valueToSet)
         {
             // Writes when either key is missing or the stored marker differs; Equals compares
             // boxed values, so a long marker read back as another numeric type counts as

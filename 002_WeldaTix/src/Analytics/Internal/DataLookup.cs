@@ -56,7 +56,7 @@ namespace WeldaTix.Analytics.Internal
             records = new Dictionary<string, LookupRecordCB>()
             {
                 {"id.user", ()=> dataBacking.UserID},
-                {"id.session",()=> (object)dataBacking.SessionCount},
+                {"id.session",()=> dataBacking.SessionCount},
                 {"id.api",()=> apiKey},
                 {"id.sku",()=> Application.identifier},
                 {"id.event",()=> dataBacking.TotalNumberOfEvents},
