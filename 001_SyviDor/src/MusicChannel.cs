@@ -9,33 +9,33 @@ using Assets.Scripts;
 public class MusicChannel
 {
    AudioClip _loopTrack;
-   AudioSource _currentPlaying;
+   AudioSource _source;
    private delegate void IntroTrackEndHandler();
 
    public MusicChannel(AudioSource source, AudioClip  loopTrack)
     {
-        _currentPlaying = source;
+        _source = source;
         _loopTrack =  loopTrack;    
         // Set once here so every track played through this source repeats until stopped.
-        _currentPlaying.loop = true;
+        _source.loop = true;
     }
    
     public  void Play() 
     {
         // The clip is assigned on each Play because another channel on the same source may have
         // swapped it.
-        _currentPlaying.clip = _loopTrack;
-        _currentPlaying.Play();
+        _source.clip = _loopTrack;
+        _source.Play();
     }
 
    public void Stop()
     {
-        _currentPlaying.Stop();
+        _source.Stop();
     }
 
    public AudioSource GetSource()
     {
-        return  _currentPlaying;
+        return  _source;
     }
 
     public string GetTrackName()

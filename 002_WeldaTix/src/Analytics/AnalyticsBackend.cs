@@ -213,6 +213,7 @@ namespace WeldaTix.Analytics
                     Logging.LogInternal("Sending Analytics Event Data to v2_pushEventsNoStudio:" + data);
                     url = "https://analytics-backend.example:8081/v2_pushEventsNoStudio/";
                 }
+
                 var req = UnityWebRequest.Post(url, form);
                 requests[i] = req;
 
